@@ -1,0 +1,22 @@
+public class MessageMahjongEventNewAssociation : IMessage
+{
+	private MessageMahjongEventNewAssociation()
+	{
+	}
+
+	// this is extensively static so that objet is created only once, so it avoids re-allocation of memory and consequently causes no hang! (it is assumed this only uses value copy and not object allocation (I think both reference to objects and object copy are equivalent and does not cause sudden hang)
+	private static MessageMahjongEventNewAssociation instance = new MessageMahjongEventNewAssociation();
+
+	public int tile1;
+	public int tile2;
+
+	/// <summary>
+	/// Both tiles are overwritten on the shared instance; copy them if they are needed later.
+	/// </summary>
+	public static MessageMahjongEventNewAssociation Create(int p_tile1, int p_tile2)
+	{
+		instance.tile1 = p_tile1;
+		instance.tile2 = p_tile2;
+		return instance;
+	}
+}
