@@ -1,0 +1,6 @@
+/// <summary>
+/// Marker of the behaviours that draw the board.
+/// </summary>
+public interface IRendering
+{
+}
