@@ -110,7 +110,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
           }
 		    }
 
-		  for(int l_dynamicBoardIndex=0; l_dynamicBoardIndex<9; ++l_dynamicBoardIndex)
+		  for(int l_dynamicBoardIndex=0; l_dynamicBoardIndex<10; ++l_dynamicBoardIndex)
 		  {
 		    if(dynamicBoardsCombos[l_dynamicBoardIndex].gameObject.activeSelf)
 		    {

@@ -108,7 +108,7 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
             }
 
 			// Updating current state for each and every case in each and every pool
-			for(int i = 0; i < POOL_SIZE - 1; ++i)
+			for(int i = 0; i < POOL_SIZE; ++i)
 				if(dynamicBoardsCombos[i].gameObject.activeSelf)
 					dynamicBoardsCombos[i].updateCurrentState(mahjongManager.mahjongGrid);
 

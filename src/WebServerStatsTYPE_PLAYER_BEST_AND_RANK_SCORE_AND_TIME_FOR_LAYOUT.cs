@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Reads from the score server the player's best score and time for a layout, the world best of
+/// each and the player's ranks (readTask).
+/// </summary>
+public class WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT : WebServerStatsUsingPlayer
+{
+	public StatisticEntry.Difficulty difficulty;
+	public string theme;
+	public string layout;
+	public ServerResultBestAndRankForScoreAndTimeForLayout readTask = new ServerResultBestAndRankForScoreAndTimeForLayout();
+
+	public WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT(StatisticEntry.Difficulty p_difficulty, string p_theme, string p_layout, string p_playerId, Action<State> p_callback)
+		: base(p_playerId, p_callback)
+	{
+		difficulty = p_difficulty;
+		theme = p_theme;
+		layout = p_layout;
+	}
+
+	public override void DoUpdate()
+	{
+		string l_serverId = GetServerId(playerId);
+		if (l_serverId.Length == 0)
+		{
+			Finish(State.NOK_PLAYER_NOT_CREATED);
+			return;
+		}
+		Dictionary<string, string> l_fields = new Dictionary<string, string>();
+		l_fields.Add("player", l_serverId);
+		l_fields.Add("theme", theme);
+		l_fields.Add("layout", layout);
+		l_fields.Add("difficulty", difficulty.ToString());
+		Send(MessageWebServer.Type.TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT, l_fields, true,
+			(p_rows) => { readTask = ServerResultBestAndRankForScoreAndTimeForLayout.CreateFromString(p_rows[0]); }, Finish);
+	}
+}

@@ -1,0 +1,50 @@
+// Stand-in for the UI kit's (NGUI) TweenAlpha: fades the panel or widget of its object.
+using UnityEngine;
+
+/// <summary>Tweens the alpha of the UIRect (panel or widget) on its object from "from" to "to".</summary>
+public class TweenAlpha : UITweener
+{
+	public float from = 1f;
+	public float to = 1f;
+	private float _alphaWithoutRect = 1f;
+
+	/// <summary>Current alpha of the object's panel or widget.</summary>
+	public float value
+	{
+		get
+		{
+			UIRect l_rect = GetComponent<UIRect>();
+			return l_rect != null ? l_rect.alpha : _alphaWithoutRect;
+		}
+		set
+		{
+			UIRect l_rect = GetComponent<UIRect>();
+			if (l_rect != null)
+			{
+				l_rect.alpha = value;
+			}
+			else
+			{
+				_alphaWithoutRect = value;
+			}
+		}
+	}
+
+	protected override void OnUpdate(float p_factor, bool p_isFinished)
+	{
+		value = Mathf.Lerp(from, to, p_factor);
+	}
+
+	protected override void SetStartToCurrentValue()
+	{
+		from = value;
+	}
+
+	/// <summary>Fades p_go from its current alpha to p_alpha in p_duration seconds, after p_delay.</summary>
+	public static TweenAlpha Begin(GameObject p_go, float p_duration, float p_alpha, float p_delay = 0f)
+	{
+		TweenAlpha l_tween = Begin<TweenAlpha>(p_go, p_duration, p_delay);
+		l_tween.to = p_alpha;
+		return l_tween;
+	}
+}

@@ -1,0 +1,29 @@
+// Stand-in for the store plug-in's (Unity IAP) ProductCollection.
+using System.Collections.Generic;
+
+namespace UnityEngine.Purchasing
+{
+	/// <summary>The products of the started store.</summary>
+	public class ProductCollection
+	{
+		public Product[] all { get; private set; }
+
+		public ProductCollection(Product[] p_products)
+		{
+			all = p_products;
+		}
+
+		/// <summary>The product with id (or store-specific id) p_id, else null.</summary>
+		public Product WithID(string p_id)
+		{
+			foreach (Product l_product in all)
+			{
+				if (l_product.definition.id == p_id || l_product.definition.storeSpecificId == p_id)
+				{
+					return l_product;
+				}
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the store plug-in's (Unity IAP) PurchaseProcessingResult.
+namespace UnityEngine.Purchasing
+{
+	/// <summary>Answer of ProcessPurchase: done, or still to be confirmed.</summary>
+	public enum PurchaseProcessingResult
+	{
+		Complete,
+		Pending
+	}
+}

@@ -1,0 +1,15 @@
+// Stands in for the engine's UnityEngine.MeshFilter.
+namespace UnityEngine
+{
+	/// <summary>Holds the mesh of its object.</summary>
+	public class MeshFilter : Component
+	{
+		public Mesh mesh;
+
+		public Mesh sharedMesh
+		{
+			get { return mesh; }
+			set { mesh = value; }
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// Stands in for the engine's UnityEngine.Renderer (nothing is drawn).
+namespace UnityEngine
+{
+	/// <summary>Holds the material of its object.</summary>
+	public class Renderer : Component
+	{
+		public Material material;
+		public bool enabled = true;
+
+		public Material sharedMaterial
+		{
+			get { return material; }
+			set { material = value; }
+		}
+	}
+}
