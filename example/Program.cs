@@ -281,7 +281,7 @@ public class Program
 			{
 				Console.WriteLine("  " + l_i + " face " + l_grid.getTypeOfTileAt(l_i) + "/" + l_grid.getValueOfTileAt(l_i)
 					+ " at " + l_grid.getXOfTileAt(l_i) + "," + l_grid.getYOfTileAt(l_i) + "," + l_grid.getZOfTileAt(l_i)
-					+ (l_grid.isTileAssociable(l_i) ? " free" : " blocked"));
+					+ (l_grid.isTileFree(l_i) ? " free" : " blocked"));
 			}
 		}
 	}

@@ -105,6 +105,11 @@ public sealed class ThemeManager : MonoBehaviour
 		this.availableThemes.Add("wonderland");
 		this.availableThemes.Add("christmas");
 
+	    // A theme whose folder exists on disk can be deleted
+	    foreach (string l_theme in this.availableThemes)
+	        if (System.IO.Directory.Exists(GlobalUtils.GetPersistentFullPathForTheme(l_theme)))
+	            this.existingThemeFoldersDeletables.Add(l_theme, GlobalUtils.GetPersistentFullPathForTheme(l_theme));
+
 	    this.synchronizeThemeLists ();
 	}
 
@@ -165,8 +170,7 @@ public sealed class ThemeManager : MonoBehaviour
 
     /// <summary>
     /// Returns the deleted folder path, or null when the theme is not listed or has no deletable
-    /// folder. loadAvailableThemes clears the deletable map and never refills it, so after that
-    /// call this returns null.
+    /// folder. loadAvailableThemes fills the deletable map with the themes whose folder is on disk.
     /// </summary>
     public string DeleteThemeFromDisk(string p_themeNameLowerCase)
     {

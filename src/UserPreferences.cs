@@ -76,8 +76,8 @@ public static class UserPreferences
 	public static void SetLastLayoutPlayed(int p_index, string p_name, string p_crc)
 	{
 		PlayerPrefs.SetInt(KEY_LAST_LAYOUT_INDEX, p_index);
-		PlayerPrefs.SetString(KEY_LAST_LAYOUT_NAME, p_name);
-		PlayerPrefs.SetString(KEY_LAST_LAYOUT_CRC, p_crc);
+		PlayerPrefs.SetString(KEY_LAST_LAYOUT_NAME, p_name ?? string.Empty);
+		PlayerPrefs.SetString(KEY_LAST_LAYOUT_CRC, p_crc ?? string.Empty);
 		PlayerPrefs.Save();
 	}
 

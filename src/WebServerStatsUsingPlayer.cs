@@ -127,9 +127,9 @@ public abstract class WebServerStatsUsingPlayer
 			List<string> l_lines = new List<string>();
 			foreach (string l_line in l_rows.Split(LINE_SEPARATOR))
 			{
-				if (l_line.Trim().Length > 0)
+				if (l_line.TrimEnd('\r').Length > 0)
 				{
-					l_lines.Add(l_line.Trim());
+					l_lines.Add(l_line.TrimEnd('\r'));
 				}
 			}
 			p_read(l_lines.ToArray());

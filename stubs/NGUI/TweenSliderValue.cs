@@ -34,10 +34,10 @@ public class TweenSliderValue : UITweener
 		from = value;
 	}
 
-	/// <summary>Slides p_slider from its current value to p_value in p_duration seconds.</summary>
-	public static TweenSliderValue Begin(UISlider p_slider, float p_duration, float p_value)
+	/// <summary>Slides the UISlider of p_go from its current value to p_value in p_duration seconds.</summary>
+	public static TweenSliderValue Begin(GameObject p_go, float p_duration, float p_value)
 	{
-		TweenSliderValue l_tween = Begin<TweenSliderValue>(p_slider.gameObject, p_duration);
+		TweenSliderValue l_tween = Begin<TweenSliderValue>(p_go, p_duration);
 		l_tween.to = p_value;
 		return l_tween;
 	}

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -159,7 +158,7 @@ namespace UnityEngine
 					break;
 				case ".txt":
 				case ".json":
-					l_asset = new TextAsset(Encoding.UTF8.GetString(l_bytes).TrimStart('\uFEFF'));
+					l_asset = new TextAsset(l_bytes);
 					break;
 				default:
 					l_asset = new Object();

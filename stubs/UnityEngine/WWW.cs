@@ -23,6 +23,7 @@ namespace UnityEngine
 		private long _bytesDownloaded;
 		private long _length = -1;
 		private AssetBundle _assetBundle;
+		private bool _assetBundleRead;
 
 		public WWW(string p_url) : this(p_url, (WWWForm)null)
 		{
@@ -104,8 +105,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (_assetBundle == null && _isDone && _error == null)
+				if (!_assetBundleRead && _isDone && _error == null)
 				{
+					_assetBundleRead = true;
 					_assetBundle = AssetBundle.LoadFromMemory(_bytes);
 				}
 				return _assetBundle;
