@@ -301,6 +301,7 @@ public class MahjongGrid
 	}
 
 	// 3 bits for one side: bit 0 and bit 1 for the two cells along it, bit 2 for the cell past its end
+	// (0 when both cells along it are taken)
 	private int SideMask(int p_z, int p_cx1, int p_cy1, int p_cx2, int p_cy2, int p_cx3, int p_cy3)
 	{
 		int l_mask = 0;
@@ -312,7 +313,8 @@ public class MahjongGrid
 		{
 			l_mask |= 2;
 		}
-		if (!IsCellOccupied(p_z, p_cx3, p_cy3))
+		// The corner counts only for a side that is open
+		if (l_mask != 0 && !IsCellOccupied(p_z, p_cx3, p_cy3))
 		{
 			l_mask |= 4;
 		}

@@ -19,7 +19,7 @@ public class ThemeStructureCache
 	{
 		themeIdentifier = p_themeIdentifier;
 		structure = p_structure;
-		if (structure == null)
+		if (structure == null || structure.GetAssetBundle() == null)
 		{
 			Debug.LogError("ThemeStructureCache: no valid structure for theme " + p_themeIdentifier);
 			MessageDispatcher.Instance.postMessage(MessageThemeLoaded.Create(false));

@@ -109,7 +109,7 @@ public static class ThemeBundleBuilder
 			l_add(l_fw - 1, l_fh - 1, 1);
 		}
 		int l_count = System.Math.Min(144, l_tiles.Count) & ~1;
-		return string.Join("\n", l_tiles.GetRange(0, l_count)) + "\n";
+		return string.Join("\n", l_tiles.GetRange(0, l_count));
 	}
 
 	private static void Rectangle(System.Action<int, int, int> p_add, int p_x, int p_y, int p_w, int p_h, int p_z)
