@@ -22,8 +22,8 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 	public const int SCORE_ASSOCIATION = 20;
 	// Points taken by the advice button
 	public const int SCORE_ADVICE_COST = 50;
-	// A combo of n pairs gives COMBO_BONUS * n * (n - 1): 50, 150, 300, 500...
-	public const int SCORE_COMBO_BONUS = 25;
+	// A combo of n pairs gives COMBO_BONUS * (n - 1): 100, 200, 300 (a high combo) from 4 pairs...
+	public const int SCORE_COMBO_BONUS = 100;
 	// Game seconds within which the next association continues the chain
 	public const float COMBO_DELAY = 4.0f;
 	// Pairs the combo column can hold
@@ -484,7 +484,7 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 		}
 		if (l_count >= 2)
 		{
-			AddScore(SCORE_COMBO_BONUS * l_count * (l_count - 1), true);
+			AddScore(SCORE_COMBO_BONUS * (l_count - 1), true);
 		}
 	}
 
