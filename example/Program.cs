@@ -7,9 +7,10 @@ using UnityEngine;
 
 /// <summary>
 /// The host: builds the scene, runs frames (30 a second, paced to the clock) and passes the
-/// player's commands, read from standard input one a line, into the game.
+/// player's commands, read from standard input one a line, into the game; it tells when a theme
+/// is loaded, a board dealt and a game won or lost.
 /// </summary>
-public class Program
+public class Program : IMessageObserver
 {
 	private const float FRAME_TIME = 1f / 30f;
 	private const string HELP =
@@ -17,26 +18,30 @@ public class Program
 		"press <object> <method>   send a method to an object or behaviour, e.g. press MainToolbarController OnButtonPause\n" +
 		"click <button>            click a shown button by its object name (toolbar, dialogs, message box)\n" +
 		"escape                    press Escape\n" +
-		"tile <index>              click a tile of the board\n" +
+		"tile <index>|advice       click a tile of the board (advice: the two tiles of the last advice)\n" +
 		"pick <object> <value>     choose a value of a popup list (or set a slider, 0 to 1)\n" +
 		"wait <seconds>            let the game run\n" +
-		"labels <object>           print every label under an object\n" +
+		"labels <object>           print every label (and popup list) under an object\n" +
 		"tiles                     print the tiles left on the board";
 
 	private static Scene s_scene;
 	private static Stopwatch s_clock = Stopwatch.StartNew();
-	private static object s_lastGrid;
-	private static bool s_themeShown;
+	private static bool s_dealt;
 
 	public static void Main(string[] p_args)
 	{
 		s_scene = Scene.Build();
+		Program l_reporter = new Program();
+		MessageDispatcher.Instance.attachObserver(l_reporter, typeof(MessageThemeLoaded));
+		MessageDispatcher.Instance.attachObserver(l_reporter, typeof(MessageMahjongGridReadyToBePlayed));
+		MessageDispatcher.Instance.attachObserver(l_reporter, typeof(MessageMahjongGameIsWon));
+		MessageDispatcher.Instance.attachObserver(l_reporter, typeof(MessageMahjongGameIsLost));
 		// the start: run until the theme is loaded and the board dealt (at most a minute)
-		for (int l_i = 0; l_i < 60 * 30 && s_lastGrid == null; l_i++)
+		for (int l_i = 0; l_i < 60 * 30 && !s_dealt; l_i++)
 		{
 			Frame();
 		}
-		if (s_lastGrid == null)
+		if (!s_dealt)
 		{
 			Console.WriteLine("no board after a minute; reading commands anyway");
 		}
@@ -74,23 +79,28 @@ public class Program
 		}
 	}
 
-	/// <summary>One frame, then a line when the theme is loaded or a new board is dealt.</summary>
+	void IMessageObserver.OnMessage(IMessage p_msg)
+	{
+		if (p_msg is MessageThemeLoaded)
+		{
+			Console.WriteLine(((MessageThemeLoaded)p_msg).isSuccess ? "theme loaded: " + UserPreferences.GetCurrentTheme() : "theme loading failed");
+		}
+		else if (p_msg is MessageMahjongGridReadyToBePlayed)
+		{
+			s_dealt = true;
+			Console.WriteLine("board dealt: layout " + UserPreferences.GetLastLayoutPlayedName() + ", " + MahjongManager.Instance.mahjongGrid.getCountOfTiles() + " tiles");
+		}
+		else
+		{
+			Console.WriteLine(p_msg is MessageMahjongGameIsWon ? "game won" : "game lost");
+		}
+	}
+
+	/// <summary>One frame of game time, paced to the clock.</summary>
 	private static void Frame()
 	{
 		long l_start = s_clock.ElapsedMilliseconds;
 		EngineLoop.Step(FRAME_TIME);
-		ThemeManager l_themes = ThemeManager.Instance;
-		if (l_themes != null && l_themes.isThemeLoaded != s_themeShown)
-		{
-			s_themeShown = l_themes.isThemeLoaded;
-			Console.WriteLine(s_themeShown ? "theme loaded: " + l_themes.GetThemeName() : "theme unloaded");
-		}
-		MahjongManager l_manager = MahjongManager.Instance;
-		if (l_manager != null && l_manager.mahjongGrid != null && l_manager.mahjongGrid != s_lastGrid)
-		{
-			s_lastGrid = l_manager.mahjongGrid;
-			Console.WriteLine("board dealt: layout " + UserPreferences.GetLastLayoutPlayedName() + ", " + l_manager.mahjongGrid.commandGetCountOfRestingTiles() + " tiles");
-		}
 		int l_rest = (int)(FRAME_TIME * 1000) - (int)(s_clock.ElapsedMilliseconds - l_start);
 		if (l_rest > 0)
 		{
@@ -236,15 +246,10 @@ public class Program
 		{
 			Console.WriteLine("  " + l_label.gameObject.name + (l_label.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + l_label.text);
 		}
-	}
-
-	/// <summary>World position of a tile, computed as the board renderers place it.</summary>
-	private static Vector3 TilePosition(MahjongManager p_manager, int p_tile)
-	{
-		MahjongGrid l_grid = p_manager.mahjongGrid;
-		return new Vector3(p_manager.l_xStart + p_manager.l_xInc * l_grid.getXOfTileAt(p_tile),
-			p_manager.l_yStart + p_manager.l_yInc * l_grid.getYOfTileAt(p_tile),
-			p_manager.l_zStart + p_manager.l_zInc * l_grid.getZOfTileAt(p_tile));
+		foreach (UIPopupList l_popup in l_go.GetComponentsInChildren<UIPopupList>(true))
+		{
+			Console.WriteLine("  " + l_popup.gameObject.name + (l_popup.gameObject.activeInHierarchy ? "" : " (hidden)") + ": " + l_popup.value + " (of " + string.Join(", ", l_popup.items) + ")");
+		}
 	}
 
 	private static void ClickTile(string p_index)
@@ -255,13 +260,27 @@ public class Program
 		{
 			Console.WriteLine("no board");
 		}
+		else if (p_index == "advice")
+		{
+			// the pair the board highlights after the advice button: first tile, a frame, then the second
+			MahjongGrid l_grid = l_manager.mahjongGrid;
+			int l_second = l_grid.resultLastAdviceTile2;
+			if (l_grid.resultLastAdviceTile1 < 0 || l_second < 0 || l_grid.isTileAssociated(l_grid.resultLastAdviceTile1) || l_grid.isTileAssociated(l_second))
+			{
+				Console.WriteLine("no advice shown");
+				return;
+			}
+			Input.ClickAt(s_scene.boardCamera.WorldToScreenPoint(l_manager.GetTileWorldCenter(l_grid.resultLastAdviceTile1)));
+			Frame();
+			Input.ClickAt(s_scene.boardCamera.WorldToScreenPoint(l_manager.GetTileWorldCenter(l_second)));
+		}
 		else if (!int.TryParse(p_index, out l_tile) || l_tile < 0 || l_tile >= l_manager.mahjongGrid.getCountOfTiles())
 		{
 			Console.WriteLine("tile <index> (0 to " + (l_manager.mahjongGrid.getCountOfTiles() - 1) + ")");
 		}
 		else
 		{
-			Input.ClickAt(s_scene.boardCamera.WorldToScreenPoint(TilePosition(l_manager, l_tile)));
+			Input.ClickAt(s_scene.boardCamera.WorldToScreenPoint(l_manager.GetTileWorldCenter(l_tile)));
 		}
 	}
 

@@ -356,6 +356,8 @@ public class Scene
 
 		filesBehaviour.mainToolBar = l_bar;
 		mahjongManager.boardCamera = boardCamera;
+		mahjongManager.mainToolBar = l_bar;
+		mahjongManager.playerStatisticsEvaluator = l_evaluator;
 		tiles.boardCamera = boardCamera;
 		symbols.boardCamera = boardCamera;
 

@@ -75,7 +75,7 @@ public sealed class ThemeManager : MonoBehaviour
 
     public Texture playerDefaultAvatarTexture { get; private set; }
 
-    public bool isThemeLoaded { get; private set; }
+    public bool isThemeLoaded { get { return this.themeCache != null && this.themeCache.isLoaded; } }
 
 	public string GetThemeName()
 	{

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class ThemeStructureCache
 {
 	public string themeIdentifier { get; private set; }
+	public bool isLoaded { get; private set; }
 
 	private ThemeStructure structure;
 	private Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
@@ -88,6 +89,7 @@ public class ThemeStructureCache
 
 		// the assets are out, the bundle data can go
 		MessageDispatcher.Instance.postMessage(MessageUnloadAssetBundles.Create());
+		isLoaded = l_isOk;
 		MessageDispatcher.Instance.postMessage(MessageThemeLoaded.Create(l_isOk));
 		if (l_isOk)
 		{
