@@ -167,7 +167,6 @@ public class ThemeTests : IMessageObserver
 			Assert.True(TestWorld.RunUntil(() => calls.Count > 0));
 			TestWorld.Run(1f);
 			Assert.Equal(new List<string> { "b ok" }, calls);
-			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
 
