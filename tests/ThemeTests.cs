@@ -43,7 +43,7 @@ public class ThemeTests : IMessageObserver
 	// queues a download through GlobalFilesBehaviour, noting "<p_name> ok" or "<p_name> failed"
 	private WWWIP Queue(string p_name, WWWIP p_www)
 	{
-		MessageDispatcher.Instance.postMessage(MessageDownloadFile.Create(p_www, w => calls.Add(p_name + " ok"), w => calls.Add(p_name + " failed")));
+		MessageDispatcher.Instance.postMessage(MessageDownloadFile.Create(p_www, p_done => calls.Add(p_name + " ok"), p_done => calls.Add(p_name + " failed")));
 		return p_www;
 	}
 
@@ -133,7 +133,7 @@ public class ThemeTests : IMessageObserver
 			WWWIP l_last = Web("halloween");
 			string l_whileFirst = null;
 			MessageDispatcher.Instance.postMessage(MessageDownloadFile.Create(Web("asian"),
-				w => { calls.Add("a ok"); l_whileFirst = (l_last.www == null) + " " + l_panel.activeSelf + " " + w.www.bytes.Length; }, w => calls.Add("a failed")));
+				p_www => { calls.Add("a ok"); l_whileFirst = (l_last.www == null) + " " + l_panel.activeSelf + " " + p_www.www.bytes.Length; }, p_www => calls.Add("a failed")));
 			Queue("b", new WWWIP(WWWIP.Type.TypeLocalMachineAbsolutePath, l_world.dataPath + "/missing.bin", null));
 			Queue("c", l_last);
 

@@ -228,9 +228,14 @@ namespace UnityEngine
 				}
 				foreach (Component l_comp in l_go.m_components.ToArray())
 				{
-					if (l_go.activeInHierarchy != l_before[l_i])
+					// a deactivation only disables: components that never woke stay asleep
+					if (l_go.activeInHierarchy)
 					{
 						Activate(l_comp);
+					}
+					else
+					{
+						RefreshRunning(l_comp);
 					}
 				}
 			}
