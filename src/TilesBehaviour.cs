@@ -54,7 +54,7 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
 
 		// Register to all the message we are interested in from the message dispatcher
 		MessageDispatcher.Instance.attachObserver(this, typeof(MessageInitializeGameComponents));
-		MessageDispatcher.Instance.attachObserver(this, typeof(MessageShowSpecifiedGameAdvice));
+		MessageDispatcher.Instance.attachObserver(this, typeof(MessageUpdateObjectsUsingTheme));
 		MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongEventNewAssociation));
         MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongEventNewUndo));
         MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongEventNewTilePartiallySelected));
