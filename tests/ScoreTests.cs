@@ -141,6 +141,7 @@ public class ScoreTests : IMessageObserver
 			Assert.Equal(new int[] { 500, 500, 1, 100, 100, 1 }, Values(l_cached.readTask));
 			Assert.Equal(S.NOK_APPLICATION_NOT_CONNECTED, Await(Read("A", ThemeManager.Instance.GetThemeLayoutName(1))));
 			Assert.Equal(S.NOK_APPLICATION_NOT_CONNECTED, Await(Post("A", l_layout, 600, 90)));
+			Assert.Equal(S.NOK_APPLICATION_NOT_CONNECTED, Await(Post("B", l_layout, 600, 90)));
 		}
 	}
 
