@@ -667,6 +667,7 @@ public class MainToolbarController : MonoBehaviour, IMessageObserver {
         if (infos.Count > 0 && this.doUpdateBottomInfoThisFrame == true)
         {
             int j = infos.Count - 1;
+            bottomInformationLine.SetActive(true);
             UILocalize localize = bottomInformationLine.GetComponentInChildren<UILocalize>();
             // Text that is already localized clears the UILocalize key so a later re-localize does
             // not overwrite it.
@@ -687,10 +688,9 @@ public class MainToolbarController : MonoBehaviour, IMessageObserver {
                     localize.SendMessage("OnLocalize", SendMessageOptions.DontRequireReceiver);
                 }
             }
-            
-            bottomInformationLine.SetActive(true);
 
             PanelTweenAlpha(new Pair<GameObject, GameObject>(bottomInformationLine, null), 1.0f);
+            this.doUpdateBottomInfoThisFrame = false;
         }
     }
 }

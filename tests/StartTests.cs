@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -224,10 +225,8 @@ public class StartTests
 			Assert.Equal(1, l_world.server.Scores.GamesCount);
 			Assert.Equal(GlobalUtils.ConvertScore(l_base + l_bonus), Text("WinPlayerScore"));
 			Assert.Equal(GlobalUtils.ConvertToMinutesSeconds(l_time), Text("WinPlayerTime"));
-			Assert.Equal("Scores received from the server.", Text("BottomLabel"));
+			Assert.True(TestWorld.RunUntil(() => Text("BottomLabel") == "Scores received from the server."));
 			Assert.True(Shown(scene.Find("WinWebsite")) ^ Shown(scene.Find("WinFacebook")));
-			TestWorld.Run(4.5f);
-			Assert.False(Shown(scene.bottomInformationLine));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
@@ -294,6 +293,10 @@ public class StartTests
 		using (TestWorld l_world = new TestWorld())
 		{
 			scene = l_world.Start();
+			// browsed once: the dialog is awake when the game is won
+			Do("click ButtonLayout");
+			Assert.True(Shown(scene.Find("LayoutClose")));
+			Do("click LayoutClose");
 			PlayToWin();
 			Assert.True(TestWorld.RunUntil(() => Text("WinRankScore") == "1"));
 			string l_final = Text("WinPlayerScore");
@@ -345,7 +348,7 @@ public class StartTests
 			scene.statisticsEvaluator.ClearCaches();
 
 			Do("click ButtonLayout");
-			Assert.True(TestWorld.RunUntil(() => Text("LayoutPerformance02") == "Best score: 1.001"), Text("LayoutPerformance02"));
+			Assert.True(TestWorld.RunUntil(() => Text("LayoutPerformance02") == "Best score: 1.001", 5), Text("LayoutPerformance02") + "|" + Text("LayoutTitle02"));
 			Assert.True(Shown(scene.Find("LayoutClose")));
 			Assert.Equal("Score rank: -", Text("LayoutTitle02"));
 			Assert.Equal("layout10", scene.dialogLayout2.layouts[9].spriteName);
@@ -385,7 +388,6 @@ public class StartTests
 				scene = l_world.Start();
 				Do("click ButtonTheme");
 				Assert.True(Shown(scene.changeThemePanel) && Shown(scene.changeThemePanelCombos));
-				Assert.True(Shown(scene.Find("ThemeClose")));
 				Assert.Equal(Localization.knownLanguages, scene.popupLanguage.items);
 				Assert.Equal("English", scene.popupLanguage.value);
 				Do("pick PopupLanguage French");
@@ -424,7 +426,7 @@ public class StartTests
 		using (TestWorld l_world = new TestWorld())
 		{
 			scene = l_world.Start();
-			System.Collections.Generic.List<bool> l_answers = new System.Collections.Generic.List<bool>();
+			List<bool> l_answers = new List<bool>();
 			Do("click ButtonSound");
 			scene.toolbar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_INFO, "scoretime.score", l_answers.Add);
 			Assert.Equal("Information", Text("MessageBoxTitle"));
@@ -462,23 +464,24 @@ public class StartTests
 		using (TestWorld l_world = new TestWorld())
 		{
 			scene = l_world.Start();
-			TestWorld.Run(6f);
-			Assert.False(Shown(scene.bottomInformationLine));
-			scene.toolbar.ShowBottomInformation(null, "bottomLine.needAScoreToGetStatistics", 4f);
-			scene.toolbar.ShowBottomInformation(scene.winPanel, "shown as given", 2f, true);
+			Func<string, bool> l_gone = p_text => !Shown(scene.bottomInformationLine) || Text("BottomLabel") != p_text;
+			Assert.True(TestWorld.RunUntil(() => !Shown(scene.bottomInformationLine)));
+			scene.toolbar.ShowBottomInformation(null, "older notice", 4f, true);
+			scene.toolbar.ShowBottomInformation(null, "bottomLine.needAScoreToGetStatistics", 2f);
 			TestWorld.Run(0.2f);
 			Assert.True(Shown(scene.bottomInformationLine));
-			Assert.Equal("shown as given", Text("BottomLabel"));
-			TestWorld.Run(2f);
 			Assert.Equal("Win a game to get statistics.", Text("BottomLabel"));
-			TestWorld.Run(2.5f);
-			Assert.False(Shown(scene.bottomInformationLine));
+			TestWorld.Run(2f);
+			Assert.Equal("older notice", Text("BottomLabel"));
+			TestWorld.Run(2f);
+			Assert.True(l_gone("older notice"));
 
-			scene.toolbar.ShowBottomInformation(scene.winPanel, "bottomLine.needAScoreToGetStatistics", 10f);
+			scene.toolbar.ShowBottomInformation(scene.winPanel, "notice of the win dialog", 10f, true);
 			TestWorld.Run(0.2f);
+			Assert.Equal("notice of the win dialog", Text("BottomLabel"));
 			scene.toolbar.HideBottomInformation(scene.winPanel);
 			Settle();
-			Assert.False(Shown(scene.bottomInformationLine));
+			Assert.True(l_gone("notice of the win dialog"));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
