@@ -352,7 +352,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 		// A true result means a newer request was just started, so this answer is thrown away
 		// instead of writing old values over fields that ResetFields has cleared.
 		if(! this.UpdateRequests()) {
-			if(p_state == WebServerStatsUsingPlayer.State.NOK_FROM_EXCEPTION || p_state == WebServerStatsUsingPlayer.State.NOK_APPLICATION_NOT_CONNECTED) {
+			if(p_state == WebServerStatsUsingPlayer.State.NOK_FROM_EXCEPTION) {
 				this._mainToolBar.ShowBottomInformation(this.gameObject,
 				   "bottomLine.applicationFailedToConnectToServer",
 				   5.0f,false);

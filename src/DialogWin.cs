@@ -358,8 +358,8 @@ public class DialogWin : MonoBehaviour {
     private void OnBestPerformancesForLayoutReady(WebServerStatsUsingPlayer.State p_state)
     {
 		_mainToolBar.HideBottomInformation(gameObject);
-		// CONSTRUCTED or a NOK state at callback time is handled as a failure to reach the server.
-		if (p_state == WebServerStatsUsingPlayer.State.CONSTRUCTED || p_state == WebServerStatsUsingPlayer.State.NOK_APPLICATION_NOT_CONNECTED || p_state == WebServerStatsUsingPlayer.State.NOK_FROM_EXCEPTION)
+		// CONSTRUCTED at callback time is handled as a failure to reach the server.
+		if (p_state == WebServerStatsUsingPlayer.State.CONSTRUCTED)
 		{
             _mainToolBar.ShowBottomInformation(gameObject, "bottomLine.applicationFailedToConnectToServer", 4.0f);
         } else if (p_state == WebServerStatsUsingPlayer.State.NOK_PLAYER_NOT_CREATED)
