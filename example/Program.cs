@@ -83,7 +83,7 @@ public class Program : IMessageObserver
 	{
 		if (p_msg is MessageThemeLoaded)
 		{
-			Console.WriteLine(((MessageThemeLoaded)p_msg).isSuccess ? "theme loaded: " + UserPreferences.GetCurrentTheme() : "theme loading failed");
+			Console.WriteLine(((MessageThemeLoaded)p_msg).isSuccess ? "theme loaded: " + ThemeManager.Instance.GetThemeName() : "theme loading failed");
 		}
 		else if (p_msg is MessageMahjongGridReadyToBePlayed)
 		{
