@@ -10,20 +10,14 @@ public class Scene
 	public GameObject root;
 
 	// global objects
-	public GlobalFirstScript firstScript;
 	public GlobalFilesBehaviour filesBehaviour;
-	public GlobalWebServerBehaviour webServerBehaviour;
-	public GlobalAsyncTaskBehaviour asyncTasks;
-	public ThemeManager themeManager;
 	public PlayerStatisticsEvaluator statisticsEvaluator;
 	public Purchaser purchaser;
 	public AdMobPluginDemoScript adMob;
 	public MahjongManager mahjongManager;
-	public GlobalLastScriptForExit lastScript;
 
 	// board
 	public Camera boardCamera;
-	public BackgroundImageBehaviour background;
 	public TilesBehaviour tiles;
 	public SymbolsBehaviour symbols;
 	public RestCountBehaviour restCounts;
@@ -56,7 +50,6 @@ public class Scene
 	public DialogChangeLayout3 dialogLayout3;
 	public DialogChangeTheme dialogTheme;
 	public ScoreAndTime scoreAndTime;
-	public UISlider soundSlider;
 	public UIPopupList popupLanguage;
 	public UIPopupList popupPlayer;
 	public UIPopupList popupDifficulty;
@@ -84,16 +77,16 @@ public class Scene
 	private void BuildGlobals()
 	{
 		GameObject l_globals = Child(root, "Globals");
-		firstScript = Child(l_globals, "GlobalFirstScript").AddComponent<GlobalFirstScript>();
+		Child(l_globals, "GlobalFirstScript").AddComponent<GlobalFirstScript>();
 		filesBehaviour = Child(l_globals, "GlobalFilesBehaviour").AddComponent<GlobalFilesBehaviour>();
-		webServerBehaviour = Child(l_globals, "GlobalWebServerBehaviour").AddComponent<GlobalWebServerBehaviour>();
-		asyncTasks = Child(l_globals, "GlobalAsyncTaskBehaviour").AddComponent<GlobalAsyncTaskBehaviour>();
-		themeManager = Child(l_globals, "ThemeManager").AddComponent<ThemeManager>();
+		Child(l_globals, "GlobalWebServerBehaviour").AddComponent<GlobalWebServerBehaviour>();
+		Child(l_globals, "GlobalAsyncTaskBehaviour").AddComponent<GlobalAsyncTaskBehaviour>();
+		Child(l_globals, "ThemeManager").AddComponent<ThemeManager>();
 		statisticsEvaluator = Child(l_globals, "PlayerStatisticsEvaluator").AddComponent<PlayerStatisticsEvaluator>();
 		purchaser = Child(l_globals, "Purchaser").AddComponent<Purchaser>();
 		adMob = Child(l_globals, "AdMobPluginDemoScript").AddComponent<AdMobPluginDemoScript>();
 		mahjongManager = Child(l_globals, "MahjongManager").AddComponent<MahjongManager>();
-		lastScript = Child(l_globals, "GlobalLastScriptForExit").AddComponent<GlobalLastScriptForExit>();
+		Child(l_globals, "GlobalLastScriptForExit").AddComponent<GlobalLastScriptForExit>();
 	}
 
 	private void BuildBoard()
@@ -104,7 +97,7 @@ public class Scene
 		boardCamera.orthographic = true;
 		boardCamera.orthographicSize = boardCamera.pixelHeight / 2f;
 		l_cameraObject.transform.position = new Vector3(boardCamera.pixelWidth / 2f, boardCamera.pixelHeight / 2f, -1000f);
-		background = l_cameraObject.AddComponent<BackgroundImageBehaviour>();
+		l_cameraObject.AddComponent<BackgroundImageBehaviour>();
 
 		GameObject l_board = Child(root, "Board");
 		tiles = Child(l_board, "Tiles").AddComponent<TilesBehaviour>();
@@ -154,7 +147,7 @@ public class Scene
 
 		soundPanel = Panel(l_ui, "SoundPanel");
 		GameObject l_soundSliderObject = Child(soundPanel, "SoundSlider");
-		soundSlider = l_soundSliderObject.AddComponent<UISlider>();
+		l_soundSliderObject.AddComponent<UISlider>();
 		l_soundSliderObject.AddComponent<SliderLogic>().label = Label(l_soundSliderObject, "SoundValue");
 		Button(soundPanel, "SoundClose", l_bar, "CloseTopDialog");
 

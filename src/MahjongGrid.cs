@@ -47,10 +47,6 @@ public class MahjongGrid
 	private int selectedTile = -1;
 	private int adviceIndex = 0;
 
-	public MahjongGrid()
-	{
-	}
-
 	// Builds the grid from a layout text and deals it with the seed
 	public MahjongGrid(string p_layoutDescription, int p_seed)
 	{
@@ -60,8 +56,8 @@ public class MahjongGrid
 
 	#region layout and deal
 
-	// Reads one tile a line, "x,y,z"; keeps at most 144 tiles and an even count. Returns the count.
-	public int commandLoadLayout(string p_layoutDescription)
+	// Reads one tile a line, "x,y,z"; keeps at most 144 tiles and an even count
+	private void commandLoadLayout(string p_layoutDescription)
 	{
 		List<int[]> l_tiles = new List<int[]>();
 		if (p_layoutDescription != null)
@@ -102,15 +98,10 @@ public class MahjongGrid
 			tilesY[l_i] = l_tiles[l_i][1];
 			tilesZ[l_i] = l_tiles[l_i][2];
 		}
-		associations.Clear();
-		comboList.Clear();
-		selectedTile = -1;
-		ResetAdvice();
-		return countOfTiles;
 	}
 
 	// Deals the faces: whole matching pairs picked by the seed, then permuted by the seed
-	public void commandDeal(int p_seed)
+	private void commandDeal(int p_seed)
 	{
 		seed = p_seed;
 		random = new Random(p_seed);

@@ -101,16 +101,9 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 	private void Start()
 	{
 		// Statistics of the current player for the evaluator
-		if (_statisticsEvaluator != null && StatisticsManager.Instance != null)
+		if (_statisticsEvaluator != null)
 		{
-			PlayerStatisticsEvaluator l_evaluator = _statisticsEvaluator;
-			StatisticsManager.Instance.GetPlayerStatistics(UserPreferences.GetCurrentPlayerID(), l_ps =>
-			{
-				if (l_ps != null)
-				{
-					l_evaluator.Initialize(l_ps);
-				}
-			});
+			StatisticsManager.Instance.GetPlayerStatistics(UserPreferences.GetCurrentPlayerID(), _statisticsEvaluator.Initialize);
 		}
 
 		ThemeManager l_themeManager = ThemeManager.Instance;
@@ -171,11 +164,6 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 	public GameState GetGameState()
 	{
 		return gameState;
-	}
-
-	public bool IsPaused()
-	{
-		return isPaused;
 	}
 
 	// World centre of a tile's face

@@ -1,20 +1,13 @@
 /// <summary>
-/// One of the four local players: its identifier and the name it is shown with (empty when none).
+/// One of the four local players as the dialogs show it: the name it is shown with (empty when none).
 /// </summary>
 public class PlayerDefinition
 {
-	private string identifier;
 	private string name;
 
-	public PlayerDefinition(string p_identifier, string p_name)
+	public PlayerDefinition(string p_name)
 	{
-		this.identifier = p_identifier;
-		this.name = p_name ?? string.Empty;
-	}
-
-	public string GetIdentifier()
-	{
-		return this.identifier;
+		this.name = p_name;
 	}
 
 	public string GetName()

@@ -55,23 +55,15 @@ public class ThemeStructureCache
 				l_asset = l_bundle.LoadAsset(l_path, typeof(AudioClip));
 				sounds[l_file.Key] = l_asset as AudioClip;
 			}
-			else if (l_ext == ".txt")
-			{
-				l_asset = l_bundle.LoadAsset(l_path, typeof(TextAsset));
-			}
 			else
 			{
-				l_asset = l_bundle.LoadAsset(l_path);
+				l_asset = l_ext == ".txt" ? l_bundle.LoadAsset(l_path, typeof(TextAsset)) : l_bundle.LoadAsset(l_path);
 				objects[l_file.Key] = l_asset;
 			}
 			l_isOk = l_asset != null;
 			if (!l_isOk)
 			{
 				Debug.LogError("ThemeStructureCache: " + l_path + " is missing from the bundle of " + themeIdentifier);
-			}
-			else if (l_ext == ".txt" && l_file.Key.StartsWith(ThemeStructure.LAYOUT_IDENTIFIER_PREFIX))
-			{
-				objects[l_file.Key] = l_asset;
 			}
 		}
 

@@ -164,6 +164,6 @@ public static class UserPreferences
 		{
 			return null;
 		}
-		return new PlayerDefinition(p_playerId, PlayerPrefs.GetString(KEY_PLAYER_NAME_PREFIX + p_playerId, string.Empty));
+		return new PlayerDefinition(PlayerPrefs.GetString(KEY_PLAYER_NAME_PREFIX + p_playerId, string.Empty));
 	}
 }

@@ -30,7 +30,7 @@ public class WWWIP
 	public Type type { get; private set; }
 	public string InitialResourcePath { get; private set; }
 	public string AjustedResourcePath { get; private set; }
-	public string themeName { get; private set; }
+	private string themeName;
 	/// <summary>
 	/// Url of the last WWW made by createWWWToLocalFile.
 	/// </summary>

@@ -23,7 +23,7 @@ public class WebServerStatsADD_A_GAME_STATISTICS : WebServerStatsUsingPlayer
 			// the player's name goes with the creation when it has one
 			PlayerDefinition l_definition = UserPreferences.GetPlayerDefinition(playerId);
 			Dictionary<string, string> l_fields = new Dictionary<string, string>();
-			l_fields.Add("name", l_definition != null && l_definition.GetName() != null ? l_definition.GetName() : string.Empty);
+			l_fields.Add("name", l_definition != null ? l_definition.GetName() : string.Empty);
 			Send(MessageWebServer.Type.TYPE_CREATE_PLAYER, l_fields, false, ReadServerId, OnPlayerCreated);
 		}
 		else

@@ -7,9 +7,9 @@ using System.Collections.Generic;
 /// </summary>
 public class WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT : WebServerStatsUsingPlayer
 {
-	public StatisticEntry.Difficulty difficulty;
-	public string theme;
-	public string layout;
+	private StatisticEntry.Difficulty difficulty;
+	private string theme;
+	private string layout;
 	public ServerResultBestAndRankForScoreAndTimeForLayout readTask = new ServerResultBestAndRankForScoreAndTimeForLayout();
 
 	public WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT(StatisticEntry.Difficulty p_difficulty, string p_theme, string p_layout, string p_playerId, Action<State> p_callback)
@@ -22,14 +22,11 @@ public class WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT :
 
 	public override void DoUpdate()
 	{
-		string l_serverId = GetServerId(playerId);
-		if (l_serverId.Length == 0)
+		Dictionary<string, string> l_fields = CreatePlayerFields();
+		if (l_fields == null)
 		{
-			Finish(State.NOK_PLAYER_NOT_CREATED);
 			return;
 		}
-		Dictionary<string, string> l_fields = new Dictionary<string, string>();
-		l_fields.Add("player", l_serverId);
 		l_fields.Add("theme", theme);
 		l_fields.Add("layout", layout);
 		l_fields.Add("difficulty", difficulty.ToString());

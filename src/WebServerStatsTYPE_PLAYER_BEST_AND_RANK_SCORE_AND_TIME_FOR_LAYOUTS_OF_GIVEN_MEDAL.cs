@@ -22,10 +22,9 @@ public class WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_
 
 	public override void DoUpdate()
 	{
-		string l_serverId = GetServerId(playerId);
-		if (l_serverId.Length == 0)
+		Dictionary<string, string> l_fields = CreatePlayerFields();
+		if (l_fields == null)
 		{
-			Finish(State.NOK_PLAYER_NOT_CREATED);
 			return;
 		}
 		// the server is told the names of the page's layouts
@@ -43,22 +42,11 @@ public class WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_
 			Finish(State.NOK_FROM_EXCEPTION);
 			return;
 		}
-		Dictionary<string, string> l_fields = new Dictionary<string, string>();
-		l_fields.Add("player", l_serverId);
 		l_fields.Add("theme", theme);
 		l_fields.Add("difficulty", difficulty.ToString());
 		l_fields.Add("medal", layoutsPage.ToString());
 		l_fields.Add("layouts", string.Join(LINE_SEPARATOR.ToString(), l_layouts));
-		Send(MessageWebServer.Type.TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_OF_GIVEN_MEDAL, l_fields, true, ReadRows, Finish);
-	}
-
-	private void ReadRows(string[] p_rows)
-	{
-		WebServerStatsReadTask<ServerResultBestAndRankForScoreAndTimeForLayout> l_task = new WebServerStatsReadTask<ServerResultBestAndRankForScoreAndTimeForLayout>();
-		foreach (string l_row in p_rows)
-		{
-			l_task.dataRead.Add(ServerResultBestAndRankForScoreAndTimeForLayout.CreateFromString(l_row));
-		}
-		readTask = l_task;
+		Send(MessageWebServer.Type.TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_OF_GIVEN_MEDAL, l_fields, true,
+			(p_rows) => { readTask = WebServerStatsReadTask<ServerResultBestAndRankForScoreAndTimeForLayout>.CreateFromRows(p_rows, ServerResultBestAndRankForScoreAndTimeForLayout.CreateFromString); }, Finish);
 	}
 }

@@ -31,9 +31,8 @@ public abstract class WebServerStatsUsingPlayer
 	// last good answer of each read, keyed by the request's form values
 	private static Dictionary<string, string> answersCache = new Dictionary<string, string>();
 
-	public State state = State.CONSTRUCTED;
-	public string playerId;
-	protected Action<State> callback;
+	protected string playerId;
+	private Action<State> callback;
 
 	protected WebServerStatsUsingPlayer(string p_playerId, Action<State> p_callback)
 	{
@@ -54,6 +53,23 @@ public abstract class WebServerStatsUsingPlayer
 		return PlayerPrefs.GetString(SERVER_ID_KEY_PREFIX + p_playerId, string.Empty);
 	}
 
+	/// <summary>
+	/// A read's form fields, starting with the player's server id; null, after calling back
+	/// NOK_PLAYER_NOT_CREATED, when the player has none yet.
+	/// </summary>
+	protected Dictionary<string, string> CreatePlayerFields()
+	{
+		string l_serverId = GetServerId(playerId);
+		if (l_serverId.Length == 0)
+		{
+			Finish(State.NOK_PLAYER_NOT_CREATED);
+			return null;
+		}
+		Dictionary<string, string> l_fields = new Dictionary<string, string>();
+		l_fields.Add("player", l_serverId);
+		return l_fields;
+	}
+
 	protected static void SetServerId(string p_playerId, string p_serverId)
 	{
 		PlayerPrefs.SetString(SERVER_ID_KEY_PREFIX + p_playerId, p_serverId);
@@ -68,10 +84,9 @@ public abstract class WebServerStatsUsingPlayer
 		answersCache.Clear();
 	}
 
-	// sets the state and calls back
+	// calls back with the state
 	protected void Finish(State p_state)
 	{
-		state = p_state;
 		if (callback != null)
 		{
 			callback(p_state);

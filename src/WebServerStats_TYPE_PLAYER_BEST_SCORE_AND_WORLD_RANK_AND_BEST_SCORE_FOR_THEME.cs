@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class WebServerStats_TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE_FOR_THEME : WebServerStatsUsingPlayer
 {
-	public StatisticEntry.Difficulty difficulty;
+	private StatisticEntry.Difficulty difficulty;
 	public WebServerStatsReadTask<ServerResultBestAndScoreAndRankForTheme> readTask = new WebServerStatsReadTask<ServerResultBestAndScoreAndRankForTheme>();
 
 	public WebServerStats_TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE_FOR_THEME(StatisticEntry.Difficulty p_difficulty, string p_playerId, Action<State> p_callback)
@@ -18,26 +18,14 @@ public class WebServerStats_TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE
 
 	public override void DoUpdate()
 	{
-		string l_serverId = GetServerId(playerId);
-		if (l_serverId.Length == 0)
+		Dictionary<string, string> l_fields = CreatePlayerFields();
+		if (l_fields == null)
 		{
-			Finish(State.NOK_PLAYER_NOT_CREATED);
 			return;
 		}
-		Dictionary<string, string> l_fields = new Dictionary<string, string>();
-		l_fields.Add("player", l_serverId);
 		l_fields.Add("difficulty", difficulty.ToString());
 		l_fields.Add("themes", string.Join(LINE_SEPARATOR.ToString(), GlobalUtils.THEME_IDENTIFIERS));
-		Send(MessageWebServer.Type.TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE_FOR_THEME, l_fields, true, ReadRows, Finish);
-	}
-
-	private void ReadRows(string[] p_rows)
-	{
-		WebServerStatsReadTask<ServerResultBestAndScoreAndRankForTheme> l_task = new WebServerStatsReadTask<ServerResultBestAndScoreAndRankForTheme>();
-		foreach (string l_row in p_rows)
-		{
-			l_task.dataRead.Add(ServerResultBestAndScoreAndRankForTheme.CreateFromString(l_row));
-		}
-		readTask = l_task;
+		Send(MessageWebServer.Type.TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE_FOR_THEME, l_fields, true,
+			(p_rows) => { readTask = WebServerStatsReadTask<ServerResultBestAndScoreAndRankForTheme>.CreateFromRows(p_rows, ServerResultBestAndScoreAndRankForTheme.CreateFromString); }, Finish);
 	}
 }

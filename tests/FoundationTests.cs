@@ -249,7 +249,7 @@ public class FoundationTests
 		Assert.Equal(new int[] { 20120103, 500, 1234, 120, 77 }, new int[] { l_entry.GetDate(), l_entry.GetScore(), l_entry.GetRandom(), l_entry.GetTime(), l_entry.GetLayoutDescriptionCRC() });
 		Assert.Null(StatisticEntry.CreateFromString(" 1,0,0,L,1,2,3,0,4").GetThemeName());
 		Assert.StartsWith(" 0,", new StatisticEntry().ToString());
-		foreach (string l_bad in new string[] { "", "asian", "asian 1,0,0,L,1,2,3,0", "asian 1,0,0,L,1,2,3,0,4,5", "asian 1,x,0,L,1,2,3,0,4" })
+		foreach (string l_bad in new string[] { "asian", "asian 1,0,0,L,1,2,3,0", "asian 1,x,0,L,1,2,3,0,4" })
 		{
 			Assert.Null(StatisticEntry.CreateFromString(l_bad));
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -273,7 +272,7 @@ public class GameTests : IMessageObserver
 			Click(l_pair[0]);
 			Click(l_pair[1]);
 			TestWorld.Run(1.2f);
-			scene.toolbar.OnButtonUndo();
+			Program.Execute(scene, "click ButtonUndo");
 			Assert.Equal(new string[] { "undo " + l_pair[0] + " " + l_pair[1], "score -20" }, log.Skip(2));
 			Assert.Equal(0, MahjongManager.Instance.GetCurrentScore());
 			Assert.False(l_grid.isTileAssociated(l_pair[0]) || l_grid.isTileAssociated(l_pair[1]));
@@ -293,11 +292,12 @@ public class GameTests : IMessageObserver
 		using (TestWorld l_world = new TestWorld())
 		{
 			MahjongGrid l_grid = Deal(l_world, ROW);
-			scene.toolbar.OnButtonAdvice();
+			Program.Execute(scene, "click ButtonAdvice");
 			int[] l_pair = log.Single(l_l => l_l.StartsWith("advice")).Split(' ').Skip(1).Select(int.Parse).ToArray();
 			Assert.True(l_grid.isTileAssociable(l_pair[0]) && l_grid.isTileAssociable(l_pair[1]) && l_grid.isTileMatching(l_pair[0], l_pair[1]));
 			Assert.Contains("score -50", log);
 			Assert.Equal(-50, MahjongManager.Instance.GetCurrentScore());
+			Assert.Equal(("Penalty -50", "Score: -50"), (scene.scoreAndTime.comboLabel.text, scene.scoreAndTime.scoreLabel.text));
 			Assert.Equal(MahjongGrid.BoardEvent.BOARD_EVENT_NEW_ADVICE, Active(scene.tiles, OPAQUES).Single().eventConcerned);
 			Assert.Equal(MahjongGrid.BoardEvent.BOARD_EVENT_NEW_ADVICE, Active(scene.symbols, DYNAMICS).Single().eventConcerned);
 			Assert.DoesNotContain(l_pair, l_t => Drawn(scene.tiles, l_t) || Drawn(scene.symbols, l_t));
@@ -350,15 +350,20 @@ public class GameTests : IMessageObserver
 		{
 			MahjongGrid l_grid = Deal(l_world, ROW);
 			TestWorld.Run(0.5f);
-			scene.toolbar.OnButtonPause();
+			Program.Execute(scene, "click ButtonPause");
+			Assert.True(scene.pausePanel.activeInHierarchy);
 			float l_time = MahjongManager.Instance.GetCurrentTime();
+			string l_shown = scene.scoreAndTime.timeLabel.text;
 			TestWorld.Run(1f);
 			Click(0);
 			Assert.Equal(l_time, MahjongManager.Instance.GetCurrentTime());
+			Assert.Equal(l_shown, scene.scoreAndTime.timeLabel.text);
 			Assert.Empty(log);
-			scene.toolbar.OnDisablePause();
+			Program.Execute(scene, "click PauseResume");
 			TestWorld.Run(1f);
+			Assert.False(scene.pausePanel.activeInHierarchy);
 			Assert.InRange(MahjongManager.Instance.GetCurrentTime() - l_time, 0.9f, 1.1f);
+			Assert.NotEqual(l_shown, scene.scoreAndTime.timeLabel.text);
 			Click(0);
 			Assert.Equal(new string[] { "select 0" }, log);
 		}
@@ -403,13 +408,7 @@ public class GameTests : IMessageObserver
 		using (TestWorld l_world = new TestWorld())
 		{
 			MahjongGrid l_grid = Deal(l_world, Layout(144, 16, 2));
-			TextWriter l_out = Console.Out;
-			TextWriter l_error = Console.Error;
-			StringWriter l_logs = new StringWriter();
-			Console.SetOut(TextWriter.Synchronized(l_logs));
-			Console.SetError(Console.Out);
-			
-			try
+			string l_logs = TestWorld.CaptureConsole(() =>
 			{
 				for (int l_n = 0; l_n < 100 && MahjongManager.Instance.GetGameState() == MahjongManager.GameState.PLAYING; l_n++)
 				{
@@ -421,12 +420,7 @@ public class GameTests : IMessageObserver
 					Assert.True(log.Last() == "uv" || Active(scene.symbols, DYNAMICS).Any(l_b => l_b.tile1 == l_pair[0] && l_b.tile2 == l_pair[1]));
 					TestWorld.Run(0.3f);
 				}
-			}
-			finally
-			{
-				Console.SetOut(l_out);
-				Console.SetError(l_error);
-			}
+			});
 			Assert.Equal(MahjongManager.GameState.WON, MahjongManager.Instance.GetGameState());
 			Assert.Contains("won", log);
 			Assert.Equal(72, log.Count(l_l => l_l.StartsWith("assoc")));
@@ -435,7 +429,7 @@ public class GameTests : IMessageObserver
 			float l_time = MahjongManager.Instance.GetCurrentTime();
 			TestWorld.Run(0.5f);
 			Assert.Equal(l_time, MahjongManager.Instance.GetCurrentTime());
-			Assert.DoesNotContain("No room", l_logs.ToString());
+			Assert.DoesNotContain("No room", l_logs);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}

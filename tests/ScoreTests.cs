@@ -61,23 +61,6 @@ public class ScoreTests : IMessageObserver
 	}
 
 	[Fact]
-	public void WonGameCreatesThePlayerThenPostsTheGameAndShowsItsRank()
-	{
-		using (TestWorld l_world = new TestWorld())
-		{
-			Scene l_scene = l_world.Start();
-			MessageDispatcher.Instance.postMessage(MessageMahjongGameIsWon.Create());
-			Assert.True(TestWorld.RunUntil(() => l_scene.dialogWin.rankScore.text == "1"), "rank never shown: " + l_scene.dialogWin.rankScore.text);
-			Assert.Equal(1, l_world.server.Scores.GamesCount);
-			Assert.Equal(l_world.server.Scores.Players.Keys.Single(), WebServerStatsUsingPlayer.GetServerId(UserPreferences.GetCurrentPlayerID()));
-			Assert.Equal("1", l_scene.dialogWin.rankTime.text);
-			Assert.Equal(l_scene.dialogWin.playerScore.text, l_scene.dialogWin.worldwideScore.text);
-			Assert.False(File.Exists(GlobalUtils.GetStatisticsToSendLatterOnPath()));
-			Assert.Empty(EngineLoop.Exceptions);
-		}
-	}
-
-	[Fact]
 	public void LayoutReadGivesEachPlayersBestAndRankOnceCreated()
 	{
 		using (TestWorld l_world = new TestWorld())

@@ -131,50 +131,6 @@ public class StartTests
 	}
 
 	[Fact]
-	public void AdviceShowsAPairAtACostAndUndoTakesThePairBack()
-	{
-		using (TestWorld l_world = new TestWorld())
-		{
-			scene = l_world.Start();
-			Do("click ButtonAdvice");
-			int l_first = Grid.resultLastAdviceTile1;
-			int l_second = Grid.resultLastAdviceTile2;
-			Assert.True(l_first >= 0 && l_second >= 0 && l_first != l_second);
-			Assert.Equal("Penalty -50", Text("ComboLabel"));
-			Assert.Equal("Score: -50", Text("ScoreLabel"));
-			Do("tile advice");
-			TestWorld.Run(0.3f);
-			Assert.True(Grid.isTileAssociated(l_first) && Grid.isTileAssociated(l_second));
-			Do("click ButtonUndo");
-			TestWorld.Run(0.3f);
-			Assert.False(Grid.isTileAssociated(l_first) || Grid.isTileAssociated(l_second));
-			Assert.Equal(Grid.getCountOfTiles(), Grid.commandGetCountOfRestingTiles());
-			Assert.Empty(EngineLoop.Exceptions);
-		}
-	}
-
-	[Fact]
-	public void PauseDialogStopsTheClockUntilResumed()
-	{
-		using (TestWorld l_world = new TestWorld())
-		{
-			scene = l_world.Start();
-			Do("click ButtonPause");
-			Assert.True(Shown(scene.pausePanel));
-			float l_time = MahjongManager.Instance.GetCurrentTime();
-			string l_label = Text("TimeLabel");
-			TestWorld.Run(3f);
-			Assert.Equal(l_time, MahjongManager.Instance.GetCurrentTime());
-			Assert.Equal(l_label, Text("TimeLabel"));
-			Do("click PauseResume");
-			TestWorld.Run(2f);
-			Assert.False(Shown(scene.pausePanel));
-			Assert.True(MahjongManager.Instance.GetCurrentTime() > l_time + 1.5f);
-			Assert.NotEqual(l_label, Text("TimeLabel"));
-		}
-	}
-
-	[Fact]
 	public void EscapeOpensQuitDialogOnlyWhenNoDialogIsOpenAndSoundSliderShowsPercent()
 	{
 		using (TestWorld l_world = new TestWorld())
@@ -221,9 +177,14 @@ public class StartTests
 				new object[] { l_stored.GetThemeName(), l_stored.GetLayoutName(), l_stored.GetScore(), l_stored.GetTime(), l_stored.GetRandom() });
 			Assert.Contains("statistics." + l_player, File.ReadAllText(Path.Combine(l_world.dataPath, "prefs.txt")));
 
+			// the player is created on the server, then the game posted and ranked
 			Assert.True(TestWorld.RunUntil(() => Text("WinRankScore") == "1"), "no rank: " + Text("WinRankScore"));
 			Assert.Equal(1, l_world.server.Scores.GamesCount);
+			Assert.Equal(l_world.server.Scores.Players.Keys.Single(), WebServerStatsUsingPlayer.GetServerId(l_player));
+			Assert.Equal("1", Text("WinRankTime"));
 			Assert.Equal(GlobalUtils.ConvertScore(l_base + l_bonus), Text("WinPlayerScore"));
+			Assert.Equal(Text("WinPlayerScore"), Text("WinWorldwideScore"));
+			Assert.False(File.Exists(GlobalUtils.GetStatisticsToSendLatterOnPath()));
 			Assert.Equal(GlobalUtils.ConvertToMinutesSeconds(l_time), Text("WinPlayerTime"));
 			Assert.True(TestWorld.RunUntil(() => Text("BottomLabel") == "Scores received from the server."));
 			Assert.True(Shown(scene.Find("WinWebsite")) ^ Shown(scene.Find("WinFacebook")));
@@ -240,22 +201,9 @@ public class StartTests
 			PlayToWin();
 			Assert.True(TestWorld.RunUntil(() => Text("WinRankScore") == "1"));
 			string l_final = Text("WinPlayerScore");
-			TextWriter l_console = Console.Out;
-			StringWriter l_out = new StringWriter();
-			Console.SetOut(l_out);
-			try
-			{
-				Do("click " + (Shown(scene.Find("WinWebsite")) ? "WinWebsite" : "WinFacebook"));
-				Assert.Contains("OpenURL: http", l_out.ToString());
-				// no store to rate on this platform
-				l_out.GetStringBuilder().Clear();
-				Do("click WinRate");
-				Assert.DoesNotContain("OpenURL", l_out.ToString());
-			}
-			finally
-			{
-				Console.SetOut(l_console);
-			}
+			Assert.Contains("OpenURL: http", TestWorld.CaptureConsole(() => Do("click " + (Shown(scene.Find("WinWebsite")) ? "WinWebsite" : "WinFacebook"))));
+			// no store to rate on this platform
+			Assert.DoesNotContain("OpenURL", TestWorld.CaptureConsole(() => Do("click WinRate")));
 			Do("click WinRestoreLicence");
 			Assert.StartsWith("RestorePurchases FAIL", Text("BottomLabel"));
 			Assert.False(UserPreferences.IsRegistered());

@@ -42,9 +42,15 @@ public class TestWorld : IDisposable
 	public Scene Start()
 	{
 		this.scene = Scene.Build();
-		Assert(RunUntil(() => MahjongManager.Instance != null && MahjongManager.Instance.mahjongGrid != null
-			&& MahjongManager.Instance.mahjongGrid.getCountOfTiles() > 0), "the board was never dealt");
+		Assert(RunUntilDealt(), "the board was never dealt");
 		return this.scene;
+	}
+
+	/// <summary>Runs frames until a board is dealt; false after 20 s of real time.</summary>
+	public static bool RunUntilDealt()
+	{
+		return RunUntil(() => MahjongManager.Instance != null && MahjongManager.Instance.mahjongGrid != null
+			&& MahjongManager.Instance.mahjongGrid.getCountOfTiles() > 0);
 	}
 
 	/// <summary>Runs frames until the condition holds; false after p_seconds of real time.</summary>
@@ -70,6 +76,26 @@ public class TestWorld : IDisposable
 		{
 			EngineLoop.Step(FRAME);
 		}
+	}
+
+	/// <summary>Runs p_action with the console's output and errors caught; returns what they wrote.</summary>
+	public static string CaptureConsole(Action p_action)
+	{
+		TextWriter l_out = Console.Out;
+		TextWriter l_error = Console.Error;
+		StringWriter l_text = new StringWriter();
+		Console.SetOut(TextWriter.Synchronized(l_text));
+		Console.SetError(Console.Out);
+		try
+		{
+			p_action();
+		}
+		finally
+		{
+			Console.SetOut(l_out);
+			Console.SetError(l_error);
+		}
+		return l_text.ToString();
 	}
 
 	private static void Assert(bool p_condition, string p_message)

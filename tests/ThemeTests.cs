@@ -28,11 +28,6 @@ public class ThemeTests : IMessageObserver
 		return p_world.scene;
 	}
 
-	private static bool Dealt()
-	{
-		return TestWorld.RunUntil(() => MahjongManager.Instance.mahjongGrid != null && MahjongManager.Instance.mahjongGrid.getCountOfTiles() > 0);
-	}
-
 	private static void PlaceBundle(string p_theme, string p_subFolder, byte[] p_bytes)
 	{
 		string l_folder = GlobalUtils.GetPersistentFullPathForTheme(p_theme) + "/" + p_subFolder;
@@ -83,7 +78,7 @@ public class ThemeTests : IMessageObserver
 			Assert.False(l_themes.GetIntValue("NO_SUCH_VALUE", out l_count));
 
 			// the game deals the last layout played (the first) from the loaded theme
-			Assert.True(Dealt());
+			Assert.True(TestWorld.RunUntilDealt());
 			Assert.Equal(ThemeBundleBuilder.Layout(1).Split('\n').Length, MahjongManager.Instance.mahjongGrid.getCountOfTiles());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
@@ -100,7 +95,7 @@ public class ThemeTests : IMessageObserver
 			BuildAndLoad(l_world);
 			Assert.Equal(new List<bool> { true }, loaded);
 			Assert.Equal(ThemeBundleBuilder.Layout(50), ThemeManager.Instance.GetThemeLayoutDescription(49));
-			Assert.True(Dealt());
+			Assert.True(TestWorld.RunUntilDealt());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}

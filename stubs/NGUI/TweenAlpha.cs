@@ -6,28 +6,12 @@ public class TweenAlpha : UITweener
 {
 	public float from = 1f;
 	public float to = 1f;
-	private float _alphaWithoutRect = 1f;
 
 	/// <summary>Current alpha of the object's panel or widget.</summary>
 	public float value
 	{
-		get
-		{
-			UIRect l_rect = GetComponent<UIRect>();
-			return l_rect != null ? l_rect.alpha : _alphaWithoutRect;
-		}
-		set
-		{
-			UIRect l_rect = GetComponent<UIRect>();
-			if (l_rect != null)
-			{
-				l_rect.alpha = value;
-			}
-			else
-			{
-				_alphaWithoutRect = value;
-			}
-		}
+		get { return GetComponent<UIRect>().alpha; }
+		set { GetComponent<UIRect>().alpha = value; }
 	}
 
 	protected override void OnUpdate(float p_factor, bool p_isFinished)

@@ -37,7 +37,7 @@ public class UILocalize : MonoBehaviour
 	}
 
 	/// <summary>Shows the text of key in the current language; an empty key leaves the label alone.</summary>
-	public void Localize()
+	private void Localize()
 	{
 		UILabel l_label = GetComponent<UILabel>();
 		if (l_label != null && !string.IsNullOrEmpty(key))

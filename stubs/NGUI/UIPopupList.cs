@@ -30,10 +30,4 @@ public class UIPopupList : MonoBehaviour
 			}
 		}
 	}
-
-	public string selection
-	{
-		get { return value; }
-		set { this.value = value; }
-	}
 }

@@ -35,7 +35,7 @@ namespace UnityEngine.Purchasing
 				}
 			}
 			products.RemoveAll(l_def => l_def.id == p_id);
-			products.Add(new ProductDefinition(p_id, l_storeId, p_type));
+			products.Add(new ProductDefinition(p_id, l_storeId));
 			return this;
 		}
 	}

@@ -4,8 +4,6 @@ namespace UnityEngine.Purchasing
 	/// <summary>Why the store could not start.</summary>
 	public enum InitializationFailureReason
 	{
-		PurchasingUnavailable,
-		NoProductsAvailable,
-		AppNotKnown
+		NoProductsAvailable
 	}
 }

@@ -4,8 +4,6 @@ namespace UnityEngine.Purchasing
 	/// <summary>Kind of product sold.</summary>
 	public enum ProductType
 	{
-		Consumable,
-		NonConsumable,
-		Subscription
+		NonConsumable
 	}
 }

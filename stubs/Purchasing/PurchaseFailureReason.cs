@@ -4,13 +4,7 @@ namespace UnityEngine.Purchasing
 	/// <summary>Why a purchase did not go through.</summary>
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
-		ExistingPurchasePending,
 		ProductUnavailable,
-		SignatureInvalid,
-		UserCancelled,
-		PaymentDeclined,
-		DuplicateTransaction,
-		Unknown
+		UserCancelled
 	}
 }

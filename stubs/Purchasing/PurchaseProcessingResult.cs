@@ -1,10 +1,9 @@
 // Stand-in for the store plug-in's (Unity IAP) PurchaseProcessingResult.
 namespace UnityEngine.Purchasing
 {
-	/// <summary>Answer of ProcessPurchase: done, or still to be confirmed.</summary>
+	/// <summary>Answer of ProcessPurchase: done.</summary>
 	public enum PurchaseProcessingResult
 	{
-		Complete,
-		Pending
+		Complete
 	}
 }

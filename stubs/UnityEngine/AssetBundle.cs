@@ -35,36 +35,9 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Entry paths, lower case.</summary>
-		public string[] GetAllAssetNames()
-		{
-			List<string> l_names = new List<string>();
-			if (_archive != null)
-			{
-				foreach (ZipArchiveEntry l_entry in _archive.Entries)
-				{
-					if (!l_entry.FullName.EndsWith("/"))
-					{
-						l_names.Add(l_entry.FullName.ToLowerInvariant());
-					}
-				}
-			}
-			return l_names.ToArray();
-		}
-
-		public bool Contains(string p_name)
-		{
-			return FindEntry(p_name) != null;
-		}
-
 		public Object LoadAsset(string p_name)
 		{
 			return LoadAsset(p_name, typeof(Object));
-		}
-
-		public T LoadAsset<T>(string p_name) where T : Object
-		{
-			return LoadAsset(p_name, typeof(T)) as T;
 		}
 
 		/// <summary>The asset of entry p_name (full path, path without extension, file name, or file name without extension), if of type p_type.</summary>
@@ -154,7 +127,7 @@ namespace UnityEngine
 				case ".ogg":
 				case ".wav":
 				case ".mp3":
-					l_asset = AudioClip.Create(l_name, 1, 1, 44100, false);
+					l_asset = new AudioClip();
 					break;
 				case ".txt":
 				case ".json":

@@ -19,10 +19,5 @@ namespace UnityEngine
 				EngineLoop.RefreshRunning(this);
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy; }
-		}
 	}
 }

@@ -10,11 +10,6 @@ namespace UnityEngine
 		public int pixelWidth = 1024;
 		public int pixelHeight = 768;
 
-		public float aspect
-		{
-			get { return (float)pixelWidth / pixelHeight; }
-		}
-
 		public Vector3 WorldToScreenPoint(Vector3 p_world)
 		{
 			Vector3 l_cam = transform.position;

@@ -16,12 +16,5 @@ namespace UnityEngine
 			b = p_b;
 			a = p_a;
 		}
-
-		private static byte ToByte(float p_v) => (byte)Mathf.RoundToInt(Mathf.Clamp01(p_v) * 255f);
-
-		public static implicit operator Color32(Color p_c) => new Color32(ToByte(p_c.r), ToByte(p_c.g), ToByte(p_c.b), ToByte(p_c.a));
-		public static implicit operator Color(Color32 p_c) => new Color(p_c.r / 255f, p_c.g / 255f, p_c.b / 255f, p_c.a / 255f);
-
-		public override string ToString() => "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
 	}
 }

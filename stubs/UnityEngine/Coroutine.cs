@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour m_owner;
 		internal readonly string m_methodName;
-		internal readonly IEnumerator m_routine;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal object m_wait;
 		internal float m_waitUntil;
@@ -20,7 +19,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour p_owner, IEnumerator p_routine, string p_methodName)
 		{
 			m_owner = p_owner;
-			m_routine = p_routine;
 			m_methodName = p_methodName;
 			m_stack.Push(p_routine);
 		}

@@ -11,29 +11,14 @@ namespace UnityEngine
 			Console.Out.WriteLine(p_message);
 		}
 
-		public static void Log(object p_message, Object p_context)
-		{
-			Log(p_message);
-		}
-
 		public static void LogWarning(object p_message)
 		{
 			Console.Error.WriteLine("Warning: " + p_message);
 		}
 
-		public static void LogWarning(object p_message, Object p_context)
-		{
-			LogWarning(p_message);
-		}
-
 		public static void LogError(object p_message)
 		{
 			Console.Error.WriteLine("Error: " + p_message);
-		}
-
-		public static void LogError(object p_message, Object p_context)
-		{
-			LogError(p_message);
 		}
 
 		public static void LogException(Exception p_exception)

@@ -17,11 +17,6 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by scripts (logged and kept, as the engine keeps running).</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
-		internal static List<GameObject> Objects
-		{
-			get { return new List<GameObject>(s_objects); }
-		}
-
 		internal static void Register(GameObject p_go)
 		{
 			s_objects.Add(p_go);
@@ -44,10 +39,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour l_mb in RunningScripts(false))
 			{
 				CallIfRunning(l_mb, "Update");
-			}
-			foreach (MonoBehaviour l_mb in RunningScripts(false))
-			{
-				CallIfRunning(l_mb, "LateUpdate");
 			}
 			foreach (Coroutine l_co in s_coroutines.ToArray())
 			{
@@ -267,11 +258,11 @@ namespace UnityEngine
 			return l_co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour p_owner, string p_methodName, IEnumerator p_routine)
+		internal static void StopCoroutines(MonoBehaviour p_owner, string p_methodName)
 		{
 			foreach (Coroutine l_co in s_coroutines)
 			{
-				if (l_co.m_owner == (object)p_owner && (p_methodName == null || l_co.m_methodName == p_methodName) && (p_routine == null || l_co.m_routine == p_routine))
+				if (l_co.m_owner == (object)p_owner && (p_methodName == null || l_co.m_methodName == p_methodName))
 				{
 					l_co.m_stopped = true;
 				}
@@ -410,7 +401,7 @@ namespace UnityEngine
 			{
 				if (l_comp is MonoBehaviour)
 				{
-					StopCoroutines((MonoBehaviour)l_comp, null, null);
+					StopCoroutines((MonoBehaviour)l_comp, null);
 				}
 				DestroyComponent(l_comp);
 				l_comp.m_gameObject.m_components.Remove(l_comp);

@@ -12,11 +12,6 @@ namespace UnityEngine
 		private Transform m_transform;
 
 		public int layer;
-		public string tag = "Untagged";
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string p_name, params Type[] p_components)
 		{
@@ -32,11 +27,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return m_transform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public bool activeSelf
@@ -101,18 +91,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string p_type)
-		{
-			foreach (Component l_comp in m_components)
-			{
-				if (!l_comp.m_destroyed && l_comp.GetType().Name == p_type)
-				{
-					return l_comp;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> l_list = new List<T>();
@@ -157,16 +135,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string p_methodName)
-		{
-			SendMessage(p_methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string p_methodName, object p_value)
-		{
-			SendMessage(p_methodName, p_value, SendMessageOptions.RequireReceiver);
-		}
-
 		public void SendMessage(string p_methodName, SendMessageOptions p_options)
 		{
 			SendMessage(p_methodName, null, p_options);
@@ -189,15 +157,6 @@ namespace UnityEngine
 			if (!l_found && p_options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + p_methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string p_methodName, object p_value = null, SendMessageOptions p_options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(p_methodName, p_value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform l_child in m_transform.m_children.ToArray())
-			{
-				l_child.gameObject.BroadcastMessage(p_methodName, p_value, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

@@ -32,17 +32,7 @@ namespace UnityEngine
 			return s_keys.Contains(p_key);
 		}
 
-		public static bool GetKeyDown(KeyCode p_key)
-		{
-			return s_keys.Contains(p_key);
-		}
-
 		public static bool GetMouseButtonDown(int p_button)
-		{
-			return p_button == 0 && s_click;
-		}
-
-		public static bool GetMouseButton(int p_button)
 		{
 			return p_button == 0 && s_click;
 		}

@@ -18,25 +18,10 @@ namespace UnityEngine
 			name = p_shader != null ? p_shader.name : "";
 		}
 
-		public Material(Material p_source)
-		{
-			shader = p_source.shader;
-			renderQueue = p_source.renderQueue;
-			name = p_source.name;
-			m_colors = new Dictionary<string, Color>(p_source.m_colors);
-			m_textures = new Dictionary<string, Texture>(p_source.m_textures);
-		}
-
 		public Color color
 		{
 			get { return GetColor("_Color"); }
 			set { SetColor("_Color", value); }
-		}
-
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
 		}
 
 		public void SetColor(string p_name, Color p_value)
@@ -53,12 +38,6 @@ namespace UnityEngine
 		public void SetTexture(string p_name, Texture p_value)
 		{
 			m_textures[p_name] = p_value;
-		}
-
-		public Texture GetTexture(string p_name)
-		{
-			Texture l_value;
-			return m_textures.TryGetValue(p_name, out l_value) ? l_value : null;
 		}
 	}
 }

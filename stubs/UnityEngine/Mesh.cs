@@ -7,37 +7,20 @@ namespace UnityEngine
 		public Vector3[] vertices = new Vector3[0];
 		public Vector3[] normals = new Vector3[0];
 		public Vector4[] tangents = new Vector4[0];
-		public Color[] colors = new Color[0];
 		public Color32[] colors32 = new Color32[0];
 		public Vector2[] uv = new Vector2[0];
 		public Vector2[] uv2 = new Vector2[0];
-		public Vector2[] uv3 = new Vector2[0];
 		public int[] triangles = new int[0];
-
-		public int vertexCount
-		{
-			get { return vertices.Length; }
-		}
 
 		public void Clear()
 		{
 			vertices = new Vector3[0];
 			normals = new Vector3[0];
 			tangents = new Vector4[0];
-			colors = new Color[0];
 			colors32 = new Color32[0];
 			uv = new Vector2[0];
 			uv2 = new Vector2[0];
-			uv3 = new Vector2[0];
 			triangles = new int[0];
-		}
-
-		public void RecalculateBounds()
-		{
-		}
-
-		public void RecalculateNormals()
-		{
 		}
 	}
 }

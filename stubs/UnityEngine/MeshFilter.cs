@@ -5,11 +5,5 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh mesh;
-
-		public Mesh sharedMesh
-		{
-			get { return mesh; }
-			set { mesh = value; }
-		}
 	}
 }

@@ -27,30 +27,7 @@ namespace UnityEngine
 
 		public void StopCoroutine(string p_methodName)
 		{
-			EngineLoop.StopCoroutines(this, p_methodName, null);
-		}
-
-		public void StopCoroutine(IEnumerator p_routine)
-		{
-			EngineLoop.StopCoroutines(this, null, p_routine);
-		}
-
-		public void StopCoroutine(Coroutine p_routine)
-		{
-			if (p_routine != null)
-			{
-				p_routine.m_stopped = true;
-			}
-		}
-
-		public void StopAllCoroutines()
-		{
-			EngineLoop.StopCoroutines(this, null, null);
-		}
-
-		public static void print(object p_message)
-		{
-			Debug.Log(p_message);
+			EngineLoop.StopCoroutines(this, p_methodName);
 		}
 	}
 }

@@ -87,11 +87,6 @@ namespace UnityEngine
 			Values().Remove(p_key);
 		}
 
-		public static void DeleteAll()
-		{
-			Values().Clear();
-		}
-
 		public static string GetString(string p_key, string p_default = "")
 		{
 			string l_value;
@@ -112,17 +107,6 @@ namespace UnityEngine
 		public static void SetInt(string p_key, int p_value)
 		{
 			SetString(p_key, p_value.ToString(CultureInfo.InvariantCulture));
-		}
-
-		public static float GetFloat(string p_key, float p_default = 0f)
-		{
-			float l_value;
-			return float.TryParse(GetString(p_key, null), NumberStyles.Float, CultureInfo.InvariantCulture, out l_value) ? l_value : p_default;
-		}
-
-		public static void SetFloat(string p_key, float p_value)
-		{
-			SetString(p_key, p_value.ToString("R", CultureInfo.InvariantCulture));
 		}
 	}
 }

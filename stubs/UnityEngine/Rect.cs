@@ -16,15 +16,5 @@ namespace UnityEngine
 			width = p_width;
 			height = p_height;
 		}
-
-		public float xMin => x;
-		public float yMin => y;
-		public float xMax => x + width;
-		public float yMax => y + height;
-		public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-
-		public bool Contains(Vector2 p_point) => p_point.x >= xMin && p_point.x < xMax && p_point.y >= yMin && p_point.y < yMax;
-
-		public override string ToString() => "(x:" + x.ToString("F2") + ", y:" + y.ToString("F2") + ", width:" + width.ToString("F2") + ", height:" + height.ToString("F2") + ")";
 	}
 }

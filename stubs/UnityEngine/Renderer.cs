@@ -6,11 +6,5 @@ namespace UnityEngine
 	{
 		public Material material;
 		public bool enabled = true;
-
-		public Material sharedMaterial
-		{
-			get { return material; }
-			set { material = value; }
-		}
 	}
 }

@@ -7,16 +7,6 @@ namespace UnityEngine
 	/// <summary>Loads Resources/&lt;path&gt;.png as Texture2D and Resources/&lt;path&gt;.txt as TextAsset.</summary>
 	public static class Resources
 	{
-		public static Object Load(string p_path)
-		{
-			return Load(p_path, typeof(Object));
-		}
-
-		public static T Load<T>(string p_path) where T : Object
-		{
-			return Load(p_path, typeof(T)) as T;
-		}
-
 		public static Object Load(string p_path, Type p_type)
 		{
 			string l_base = Path.Combine(AppContext.BaseDirectory, "Resources", p_path);

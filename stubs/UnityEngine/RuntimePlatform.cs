@@ -11,7 +11,6 @@ namespace UnityEngine
 		IPhonePlayer = 8,
 		Android = 11,
 		LinuxPlayer = 13,
-		LinuxEditor = 16,
 		WSAPlayerX86 = 18,
 		WSAPlayerX64 = 19,
 		WSAPlayerARM = 20

@@ -13,15 +13,6 @@ namespace UnityEngine
 			m_bytes = p_bytes;
 		}
 
-		public TextAsset(string p_text) : this(Encoding.UTF8.GetBytes(p_text))
-		{
-		}
-
-		public byte[] bytes
-		{
-			get { return m_bytes; }
-		}
-
 		/// <summary>The UTF-8 text, without a byte order mark.</summary>
 		public string text
 		{

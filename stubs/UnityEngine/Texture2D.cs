@@ -31,7 +31,7 @@ namespace UnityEngine
 				{
 					height = BigEndian(p_data, l_i + 5, 2);
 					width = BigEndian(p_data, l_i + 7, 2);
-						return true;
+					return true;
 				}
 			}
 			return false;

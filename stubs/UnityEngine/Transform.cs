@@ -1,27 +1,20 @@
 // Stands in for the engine's UnityEngine.Transform (hierarchy and a simple position).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	/// <summary>Parent/children links and a position offset from the parent (no rotation or scale maths).</summary>
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> m_children = new List<Transform>();
 		private Transform m_parent;
 
 		public Vector3 localPosition;
-		public Vector3 localScale = Vector3.one;
 
 		public Transform parent
 		{
 			get { return m_parent; }
 			set { SetParent(value); }
-		}
-
-		public Transform root
-		{
-			get { return m_parent == null ? this : m_parent.root; }
 		}
 
 		public int childCount
@@ -71,19 +64,9 @@ namespace UnityEngine
 			return m_children[p_index];
 		}
 
-		public void Translate(Vector3 p_offset)
-		{
-			localPosition += p_offset;
-		}
-
 		public void Translate(float p_x, float p_y, float p_z)
 		{
-			Translate(new Vector3(p_x, p_y, p_z));
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return m_children.ToArray().GetEnumerator();
+			localPosition += new Vector3(p_x, p_y, p_z);
 		}
 	}
 }

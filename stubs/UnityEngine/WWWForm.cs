@@ -19,20 +19,10 @@ namespace UnityEngine
 			_body.Append(WebUtility.UrlEncode(p_fieldName)).Append('=').Append(WebUtility.UrlEncode(p_value ?? string.Empty));
 		}
 
-		public void AddField(string p_fieldName, int p_value)
-		{
-			AddField(p_fieldName, p_value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-		}
-
 		/// <summary>The encoded body.</summary>
 		public byte[] data
 		{
 			get { return Encoding.UTF8.GetBytes(_body.ToString()); }
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
 		}
 	}
 }

@@ -1,14 +1,9 @@
 // Stands in for the engine's UnityEngine.Rendering.RenderQueue.
 namespace UnityEngine.Rendering
 {
-	/// <summary>Standard render queue values.</summary>
+	/// <summary>The standard render queue value the game uses.</summary>
 	public enum RenderQueue
 	{
-		Background = 1000,
-		Geometry = 2000,
-		AlphaTest = 2450,
-		GeometryLast = 2500,
-		Transparent = 3000,
-		Overlay = 4000
+		Geometry = 2000
 	}
 }
