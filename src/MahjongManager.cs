@@ -234,20 +234,8 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 		{
 			l_index = Mathf.Clamp(UserPreferences.GetLastLayoutPlayedIndex(), 0, GlobalUtils.LAYOUT_COUNT_PER_THEME - 1);
 		}
-		string l_name;
-		string l_description;
-		try
-		{
-			l_name = l_themeManager.GetThemeLayoutName(l_index);
-			l_description = l_themeManager.GetThemeLayoutDescription(l_index);
-		}
-		catch (Exception)
-		{
-			// The theme has fewer layouts: take its first one
-			l_index = 0;
-			l_name = l_themeManager.GetThemeLayoutName(l_index);
-			l_description = l_themeManager.GetThemeLayoutDescription(l_index);
-		}
+		string l_name = l_themeManager.GetThemeLayoutName(l_index);
+		string l_description = l_themeManager.GetThemeLayoutDescription(l_index);
 		MessageDispatcher.Instance.postMessage(MessageLoadNewGameLayout.Create(l_index, l_name, l_description));
 	}
 
