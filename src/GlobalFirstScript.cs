@@ -22,7 +22,7 @@ public class GlobalFirstScript : MonoBehaviour
 	void Awake()
 	{
 		// Migration runs only for these two stored versions, whose statistics were stored in
-		// different folders.
+		// different folders; the current version is then stored, so it runs once.
 		if ((UserPreferences.GetVersion () == "5.02") || (UserPreferences.GetVersion () == "5.03"))
 		{
 			string persistentDataPath = GlobalUtils.APPLICATION_PERSISTENT_DATA_PATH;
@@ -57,6 +57,7 @@ public class GlobalFirstScript : MonoBehaviour
 			MakeStatsCopyIntoRegistry (persistentDataPath, UserPreferences.IDENTIFIER_PLAYER_1);
 			MakeStatsCopyIntoRegistry (persistentDataPath, UserPreferences.IDENTIFIER_PLAYER_2);
 			MakeStatsCopyIntoRegistry (persistentDataPath, UserPreferences.IDENTIFIER_PLAYER_3);
+			UserPreferences.SetVersion (UserPreferences.CURRENT_VERSION);
 		}
 	}
 }

@@ -36,6 +36,12 @@ public static class UserPreferences
 		return PlayerPrefs.GetString(KEY_VERSION, CURRENT_VERSION);
 	}
 
+	public static void SetVersion(string p_version)
+	{
+		PlayerPrefs.SetString(KEY_VERSION, p_version);
+		PlayerPrefs.Save();
+	}
+
 	public static string GetCurrentPlayerID()
 	{
 		return PlayerPrefs.GetString(KEY_CURRENT_PLAYER, IDENTIFIER_PLAYER_0);

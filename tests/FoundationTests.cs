@@ -145,6 +145,12 @@ public class FoundationTests
 			{
 				RunMigration(l_world, l_marker, l_marker == "/Caches/" ? "5.02" : "5.03");
 				Assert.Equal(new string[] { LINE_A, LINE_B }, Statistics(UserPreferences.IDENTIFIER_PLAYER_0).ConvertToStrings());
+				// a game won since is written; a second start keeps it
+				StatisticEntry l_won = Entry("asian", "L1", Difficulty.DIFFICULTY_NORMAL, Mode.MODE_SINGLE_PLAYER, State.STATE_WON, 1516, 120);
+				StatisticsManager.Instance.AddPlayerStatisticEntry(UserPreferences.IDENTIFIER_PLAYER_0, l_won);
+				StatisticsManager.Instance.WritePlayerStatistics(UserPreferences.IDENTIFIER_PLAYER_0, null);
+				new GameObject("GlobalFirstScript", typeof(GlobalFirstScript));
+				Assert.Equal(new string[] { LINE_A, LINE_B, l_won.ToString() }, Statistics(UserPreferences.IDENTIFIER_PLAYER_0).ConvertToStrings());
 			}
 		}
 		using (TestWorld l_world = new TestWorld(false))

@@ -1,13 +1,18 @@
-// Stands in for the game's score server: keeps players and posted games in memory and answers the
-// score client's requests (WebServerStats… classes of the game) from what it holds.
+// Stands in for the game's score server: keeps players and posted games in memory (and in a plain
+// file when given one) and answers the score client's requests (WebServerStats… classes of the game)
+// from what it holds.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Net;
 
 /// <summary>
-/// In-memory score server. A request is a form whose "type" is the integer of the game's
-/// MessageWebServer.Type; a good answer is "DB_ACTIONS_OK" then one line per row, values split by ';'.
+/// Score server held in memory; with a file, each form that created a player or added a game is
+/// appended to it as a url-encoded line and replayed at start. A request is a form whose "type" is
+/// the integer of the game's MessageWebServer.Type; a good answer is "DB_ACTIONS_OK" then one line
+/// per row, values split by ';'.
 /// </summary>
 public class ScoreServer
 {
@@ -37,6 +42,19 @@ public class ScoreServer
 	private readonly Dictionary<string, string> players = new Dictionary<string, string>();
 	private readonly List<Game> games = new List<Game>();
 	private int lastPlayerId;
+	private readonly string file;
+
+	public ScoreServer(string p_file)
+	{
+		if (p_file != null && File.Exists(p_file))
+		{
+			foreach (string l_line in File.ReadAllLines(p_file))
+			{
+				Handle(StandInWebServer.ParseForm(l_line));
+			}
+		}
+		file = p_file;
+	}
 
 	/// <summary>Names of the players created, keyed by their server id.</summary>
 	public Dictionary<string, string> Players
@@ -60,9 +78,9 @@ public class ScoreServer
 				switch (int.Parse(Value(p_form, "type"), CultureInfo.InvariantCulture))
 				{
 					case TYPE_CREATE_PLAYER:
-						return CreatePlayer(Value(p_form, "name"));
+						return Keep(p_form, CreatePlayer(Value(p_form, "name")));
 					case TYPE_ADD_A_GAME_STATISTICS:
-						return AddGame(p_form);
+						return Keep(p_form, AddGame(p_form));
 					case TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT:
 						return Answer(new string[] { LayoutRow(Value(p_form, "player"), Value(p_form, "theme"), Value(p_form, "layout"), Value(p_form, "difficulty")) });
 					case TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_OF_GIVEN_MEDAL:
@@ -77,6 +95,16 @@ public class ScoreServer
 				return ANSWER_ERROR + " " + l_exception.Message;
 			}
 		}
+	}
+
+	// appends a form that changed what is held to the file, if any; answers p_answer
+	private string Keep(Dictionary<string, string> p_form, string p_answer)
+	{
+		if (file != null && p_answer.StartsWith(ANSWER_OK))
+		{
+			File.AppendAllText(file, string.Join("&", p_form.Select(l_f => WebUtility.UrlEncode(l_f.Key) + "=" + WebUtility.UrlEncode(l_f.Value))) + "\n");
+		}
+		return p_answer;
 	}
 
 	// a new player: answers its server id

@@ -24,18 +24,20 @@ public class StandInWebServer
 
 	public int Port { get; private set; }
 
-	public StandInWebServer(int p_port)
+	// p_scoreFile: where the score server keeps its players and games (null: memory only)
+	public StandInWebServer(int p_port, string p_scoreFile = null)
 	{
 		requestedPort = p_port;
-		Scores = new ScoreServer();
+		Scores = new ScoreServer(p_scoreFile);
 	}
 
 	/// <summary>
-	/// Starts one server on the port given (default 8765) and runs until killed.
+	/// Starts one server on the port given (default 8765), keeping scores in the file given second
+	/// (if any), and runs until killed.
 	/// </summary>
 	public static void Main(string[] args)
 	{
-		StandInWebServer l_server = new StandInWebServer(args.Length > 0 ? int.Parse(args[0]) : 8765);
+		StandInWebServer l_server = new StandInWebServer(args.Length > 0 ? int.Parse(args[0]) : 8765, args.Length > 1 ? args[1] : null);
 		l_server.Start();
 		Console.WriteLine("Stand-in web server on http://127.0.0.1:" + l_server.Port + "/ (use it as http_proxy)");
 		Thread.Sleep(Timeout.Infinite);
