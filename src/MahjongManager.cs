@@ -30,6 +30,8 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 	public const int COMBO_LIST_MAX = 9;
 
 	public static MahjongManager Instance { get; private set; }
+	// Seconds the boards are animated by: the game's clock (stopped by a pause) that runs on once the game has ended
+	public float AnimationTime { get; private set; }
 
 	// Set by the scene
 	public Camera boardCamera;
@@ -126,6 +128,7 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 
 	private void Update()
 	{
+		AnimationTime += (isPaused || mahjongGrid == null) ? 0f : Time.deltaTime;
 		if (gameState != GameState.PLAYING || isPaused || mahjongGrid == null)
 		{
 			return;
@@ -269,6 +272,7 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 		isPaused = false;
 		isHighlighting = false;
 		currentTime = 0f;
+		AnimationTime = 0f;
 		currentScore = 0;
 		lastPostedScore = int.MinValue;
 		associationPoints.Clear();

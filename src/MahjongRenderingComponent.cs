@@ -185,14 +185,14 @@ public class MahjongRenderingComponent
 			degenerateInstanceWithoutUpdatingMesh(l_i);
 	}
 
-	// Advance the board's event by the game clock and run its On or Off delegate
+	// Advance the board's event by the boards' clock and run its On or Off delegate
 	public void updateCurrentState(MahjongGrid p_mahjongGrid)
 	{
 		// Free board: nothing to do
 		if (!gameObject.activeSelf && !isReadyToBeActivated)
 			return;
 
-		float l_now = MahjongManager.Instance.GetCurrentTime();
+		float l_now = MahjongManager.Instance.AnimationTime;
 		delegateOnEvent l_on = delegatesOn[(int)eventConcerned];
 		delegateOnEvent l_off = delegatesOff[(int)eventConcerned];
 
@@ -203,6 +203,14 @@ public class MahjongRenderingComponent
 			switch (eventConcerned)
 			{
 				case MahjongGrid.BoardEvent.BOARD_EVENT_NEW_ADVICE:
+					// A tile taken ends the advice at once: Off at 0 gives back the tile left
+					if (p_mahjongGrid.isTileAssociated(tile1) || p_mahjongGrid.isTileAssociated(tile2))
+					{
+						if (l_off != null)
+							l_off(0, material, parent, this, child, p_mahjongGrid);
+						hide();
+						return;
+					}
 					l_holds = l_coef < ADVICE_DURATION
 						&& ((p_mahjongGrid.resultLastAdviceTile1 == tile1 && p_mahjongGrid.resultLastAdviceTile2 == tile2)
 						 || (p_mahjongGrid.resultLastAdviceTile1 == tile2 && p_mahjongGrid.resultLastAdviceTile2 == tile1));

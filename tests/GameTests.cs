@@ -305,6 +305,10 @@ public class GameTests : IMessageObserver
 			Assert.Empty(Active(scene.tiles, OPAQUES));
 			Assert.Empty(Active(scene.symbols, DYNAMICS));
 			Assert.True(l_pair.All(l_t => Drawn(scene.tiles, l_t) && Drawn(scene.symbols, l_t)));
+			// an advice whose pair is taken ends within the frame
+			Program.Execute(scene, "click ButtonAdvice");
+			Program.Execute(scene, "tile advice");
+			Assert.DoesNotContain(Active(scene.symbols, DYNAMICS), l_b => l_b.eventConcerned == MahjongGrid.BoardEvent.BOARD_EVENT_NEW_ADVICE);
 		}
 	}
 
@@ -427,8 +431,12 @@ public class GameTests : IMessageObserver
 			Assert.Same(l_grid, MahjongManager.Instance.mahjongGrid);
 			Assert.Equal((144, 0), (l_grid.getCountOfTiles(), l_grid.commandGetCountOfRestingTiles()));
 			float l_time = MahjongManager.Instance.GetCurrentTime();
-			TestWorld.Run(0.5f);
-			Assert.Equal(l_time, MahjongManager.Instance.GetCurrentTime());
+			string l_shown = scene.scoreAndTime.timeLabel.text;
+			// the boards' animations run to their end; the game's time stays that of the win
+			TestWorld.Run(3f);
+			Assert.Empty(new string[] { OPAQUES, TRANSPARENTS, COMBOS }.SelectMany(l_p => Active(scene.tiles, l_p)).Concat(Active(scene.symbols, DYNAMICS)).Concat(Active(scene.symbols, COMBOS)));
+			Assert.Equal((l_time, l_shown), (MahjongManager.Instance.GetCurrentTime(), scene.scoreAndTime.timeLabel.text));
+			Assert.Equal((int)l_time, StatisticEntry.CreateFromString(PlayerPrefs.GetString(GlobalUtils.GetPlayerStatisticsRegistryEntry(UserPreferences.GetCurrentPlayerID())).Split('\n').Single()).GetTime());
 			Assert.DoesNotContain("No room", l_logs);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
