@@ -110,7 +110,8 @@ public class Scene
 	{
 		GameObject l_ui = Child(root, "UI");
 
-		// the toolbar comes first: its Awake hides the panels that follow
+		// the panels come before the toolbar: they wake with the scene, then the toolbar's Awake hides them
+		GameObject l_panels = Child(l_ui, "Panels");
 		GameObject l_bar = Panel(l_ui, "MainToolbar");
 		toolbar = l_bar.AddComponent<MainToolbarController>();
 		barOffsetNode = Child(l_bar, "BarOffset");
@@ -136,52 +137,52 @@ public class Scene
 		faderCollider = Child(l_bar, "Fader");
 		faderCollider.AddComponent<BoxCollider>();
 
-		BuildWin(l_ui, l_bar);
-		BuildMessageBox(l_ui, l_bar);
-		BuildLayout2(l_ui, l_bar);
-		BuildTheme(l_ui, l_bar);
+		BuildWin(l_panels, l_bar);
+		BuildMessageBox(l_panels, l_bar);
+		BuildLayout2(l_panels, l_bar);
+		BuildTheme(l_panels, l_bar);
 
-		tutorialPanel = Panel(l_ui, "TutorialPanel");
+		tutorialPanel = Panel(l_panels, "TutorialPanel");
 		Label(tutorialPanel, "TutorialText");
 		Button(tutorialPanel, "TutorialClose", l_bar, "CloseTopDialog");
 
-		soundPanel = Panel(l_ui, "SoundPanel");
+		soundPanel = Panel(l_panels, "SoundPanel");
 		GameObject l_soundSliderObject = Child(soundPanel, "SoundSlider");
 		l_soundSliderObject.AddComponent<UISlider>();
 		l_soundSliderObject.AddComponent<SliderLogic>().label = Label(l_soundSliderObject, "SoundValue");
 		Button(soundPanel, "SoundClose", l_bar, "CloseTopDialog");
 
-		quitGamePanel = Panel(l_ui, "QuitGamePanel");
+		quitGamePanel = Panel(l_panels, "QuitGamePanel");
 		Label(quitGamePanel, "QuitText");
 		Button(quitGamePanel, "QuitClose", l_bar, "CloseTopDialog");
 
-		selectPlayerPanel = Panel(l_ui, "SelectPlayerPanel");
+		selectPlayerPanel = Panel(l_panels, "SelectPlayerPanel");
 		Button(selectPlayerPanel, "PlayerClose", l_bar, "CloseTopDialog");
 
-		creditsPanel = Panel(l_ui, "CreditsPanel");
+		creditsPanel = Panel(l_panels, "CreditsPanel");
 		Label(creditsPanel, "CreditsText");
 		Button(creditsPanel, "CreditsClose", l_bar, "CloseTopDialog");
 
-		pausePanel = Panel(l_ui, "PausePanel");
+		pausePanel = Panel(l_panels, "PausePanel");
 		Button(pausePanel, "PauseResume", l_bar, "OnDisablePause");
 
-		scorePanel = Panel(l_ui, "ScorePanel");
+		scorePanel = Panel(l_panels, "ScorePanel");
 		Button(scorePanel, "ScoreClose", l_bar, "CloseTopDialog");
 
-		viewPanel = Panel(l_ui, "ViewPanel");
+		viewPanel = Panel(l_panels, "ViewPanel");
 		Button(viewPanel, "ViewClose", l_bar, "CloseTopDialog");
 
 		// the toolbar reads the first slider and the first label under it
-		themeLoadingPanel = Panel(l_ui, "ThemeLoadingPanel");
+		themeLoadingPanel = Panel(l_panels, "ThemeLoadingPanel");
 		Child(themeLoadingPanel, "LoadingSlider").AddComponent<UISlider>();
 		Label(themeLoadingPanel, "LoadingLabel");
 
-		bottomInformationLine = Panel(l_ui, "BottomLine");
+		bottomInformationLine = Panel(l_panels, "BottomLine");
 		UILabel l_bottomLabel = Label(bottomInformationLine, "BottomLabel");
 		l_bottomLabel.gameObject.AddComponent<UILocalize>();
 
-		BuildLayout3(l_ui, l_bar);
-		BuildScoreAndTime(l_ui);
+		BuildLayout3(l_panels, l_bar);
+		BuildScoreAndTime(l_panels);
 	}
 
 	private void BuildWin(GameObject p_ui, GameObject p_bar)

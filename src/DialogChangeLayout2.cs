@@ -343,6 +343,8 @@ public class DialogChangeLayout2 : MonoBehaviour, IMessageObserver
 
 	private int _requestsCounter;
 	private bool _isPendingRequest;
+	// true while the refresh coroutines run; hiding the dialog stops them
+	private bool _isRefreshRunning;
 	private string _lastThemeUsedForStats;
 	private string _lastPlayerUsedForStats;
 	private int _lastMedalUsedForStats;
@@ -360,6 +362,17 @@ public class DialogChangeLayout2 : MonoBehaviour, IMessageObserver
 		// Clears any click lock left over from a coroutine that stopped when the object was
 		// disabled.
 		_isAllowLoadingANewLayout = true;
+	}
+
+	public void OnDisable()
+	{
+		// A refresh cut by the hiding (as at the scene's start, when the toolbar hides the
+		// dialog) is asked again at the next opening.
+		if(_isRefreshRunning)
+		{
+			_isRefreshRunning = false;
+			_lastPlayerUsedForStats = null;
+		}
 	}
 
 	public void FixedUpdate()
@@ -438,6 +451,7 @@ public class DialogChangeLayout2 : MonoBehaviour, IMessageObserver
 					// happens while the dialog is shown.
 					if(gameObject.activeInHierarchy)
 					{
+						_isRefreshRunning = true;
 						StartCoroutine("UpdateStaticPlayerData");
 						StartCoroutine("UpdateLayoutsAndMedals");
 					}
@@ -493,6 +507,7 @@ public class DialogChangeLayout2 : MonoBehaviour, IMessageObserver
 
 
 		layoutDataManager.RefreshAll();
+		_isRefreshRunning = false;
 	}
 	
 

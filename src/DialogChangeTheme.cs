@@ -48,6 +48,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 	private bool _isPendingRequest;
 	private bool _isAllowLoadingANewTheme = true;
 	private bool _invalidateStats = true;
+	private bool _isMedalsDrawn;
 
 	private string _lastPlayerUsedForStats;
 	private StatisticEntry.Difficulty _lastDifficultyUsedForStats;
@@ -175,6 +176,11 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 		// Closing is allowed only after a new layout has started since the last theme change;
 		// otherwise the player must pick a theme.
 		this.closeButton.SetActive (! this._isThemeHasChangedDuringGame);
+		// UpdateMedals runs only while the dialog is shown, so the scene's start, which hides it,
+		// stops it; medals not drawn yet are asked for again.
+		if(! this._isMedalsDrawn) {
+			this._invalidateStats = true;
+		}
 		// The first time the dialog is enabled, the upload of unposted statistics runs first, and
 		// its callback calls UpdateStatistics. On later enables, the statistics are refreshed
 		// directly.
@@ -497,6 +503,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
             }
         }
         this.UpdateTotalPlayingTime();
+        this._isMedalsDrawn = true;
     }
 
     private void UpdateTotalPlayingTime()

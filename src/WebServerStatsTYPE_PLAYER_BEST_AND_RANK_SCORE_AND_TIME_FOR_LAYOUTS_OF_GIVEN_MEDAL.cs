@@ -38,7 +38,7 @@ public class WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_
 		}
 		catch (Exception l_exception)
 		{
-			UnityEngine.Debug.LogError("No layouts for the medal page: " + l_exception.Message);
+			UnityEngine.Debug.Log("No layouts for the medal page (theme not loaded yet): " + l_exception.Message);
 			Finish(State.NOK_FROM_EXCEPTION);
 			return;
 		}

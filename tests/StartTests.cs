@@ -240,11 +240,8 @@ public class StartTests
 	{
 		using (TestWorld l_world = new TestWorld())
 		{
+			// the first win, the dialog never opened
 			scene = l_world.Start();
-			// browsed once: the dialog is awake when the game is won
-			Do("click ButtonLayout");
-			Assert.True(Shown(scene.Find("LayoutClose")));
-			Do("click LayoutClose");
 			PlayToWin();
 			Assert.True(TestWorld.RunUntil(() => Text("WinRankScore") == "1"));
 			string l_final = Text("WinPlayerScore");
@@ -268,6 +265,8 @@ public class StartTests
 			Assert.Equal(2, UserPreferences.GetLastLayoutPlayedIndex());
 			Assert.False(Shown(scene.changeLayoutPanel));
 			Assert.Equal(0, scene.toolbar.GetClosingStackSize());
+			Do("click ButtonLayout");
+			Assert.True(Shown(scene.Find("LayoutClose")));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
@@ -293,7 +292,9 @@ public class StartTests
 				StatisticsManager.Instance.AddPlayerStatisticEntry(l_player, l_entry);
 			}
 			StatisticsManager.Instance.WritePlayerStatistics(l_player, null);
-			scene.statisticsEvaluator.ClearCaches();
+			// the game starts again, its dialogs awake with these statistics
+			EngineLoop.Reset();
+			scene = l_world.Start();
 
 			Do("click ButtonLayout");
 			Assert.True(TestWorld.RunUntil(() => Text("LayoutPerformance02") == "Best score: 1.001", 5), Text("LayoutPerformance02") + "|" + Text("LayoutTitle02"));
@@ -334,6 +335,15 @@ public class StartTests
 			try
 			{
 				scene = l_world.Start();
+				// opened for the first time, it shows the player's medals and closes on the game in progress
+				MahjongGrid l_board = Grid;
+				Do("click ButtonTheme");
+				Assert.True(TestWorld.RunUntil(() => scene.dialogTheme.medals[0].alpha == 0.2f), "medals not drawn");
+				Assert.True(Shown(scene.Find("ThemeClose")));
+				Do("escape");
+				Settle();
+				Assert.False(Shown(scene.changeThemePanel));
+				Assert.Same(l_board, Grid);
 				Do("click ButtonTheme");
 				Assert.True(Shown(scene.changeThemePanel) && Shown(scene.changeThemePanelCombos));
 				Assert.Equal(Localization.knownLanguages, scene.popupLanguage.items);
@@ -433,4 +443,5 @@ public class StartTests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
+
 }
