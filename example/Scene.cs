@@ -110,7 +110,8 @@ public class Scene
 	{
 		GameObject l_ui = Child(root, "UI");
 
-		// the panels come before the toolbar: they wake with the scene, then the toolbar's Awake hides them
+		// the panels come before the toolbar: they wake with the scene, then the toolbar's Awake
+		// hides them
 		GameObject l_panels = Child(l_ui, "Panels");
 		GameObject l_bar = Panel(l_ui, "MainToolbar");
 		toolbar = l_bar.AddComponent<MainToolbarController>();

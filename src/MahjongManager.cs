@@ -30,7 +30,8 @@ public class MahjongManager : MonoBehaviour, IMessageObserver
 	public const int COMBO_LIST_MAX = 9;
 
 	public static MahjongManager Instance { get; private set; }
-	// Seconds the boards are animated by: the game's clock (stopped by a pause) that runs on once the game has ended
+	// Seconds the boards are animated by: the game's clock (stopped by a pause), which runs on
+	// once the game has ended
 	public float AnimationTime { get; private set; }
 
 	// Set by the scene

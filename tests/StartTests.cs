@@ -443,5 +443,4 @@ public class StartTests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
-
 }
