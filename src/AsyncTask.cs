@@ -1,11 +1,11 @@
 /// <summary>
-/// Work split in two: ThreadRun runs on a worker thread, OnTaskDone on the caller's side. The flags
-/// are plain fields with no locking.
+/// Work split in two: ThreadRun runs on a worker thread, OnTaskDone on the caller's side. isDone is
+/// volatile and set last, so a caller that sees it true also sees isSuccess.
 /// </summary>
 public abstract class AsyncTask
 {
     private bool isStarted;
-    private bool isDone;
+    private volatile bool isDone;
     private bool isSuccess;
 
     /*
@@ -39,8 +39,8 @@ public abstract class AsyncTask
 
     protected void SetTaskDone(bool p_isSuccess)
     {
-        isDone = true;
         isSuccess = p_isSuccess;
+        isDone = true;
     }
 
     /// <summary>

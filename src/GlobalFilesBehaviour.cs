@@ -254,8 +254,9 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
 		{
 			bool l_actionOnSuccess = true;
 
-			// when a list of files is given, it means that the file is an asset bundle
-			if (elementCurrentlyDownloaded.listOfFiles != null)
+			// when a list of files is given, it means that the file is an asset bundle; one reused
+			// from the loaded bundles (no WWW) is already kept
+			if (elementCurrentlyDownloaded.listOfFiles != null && p_www.www != null)
 			{
 				if (p_www.www.assetBundle != null)
 				{
@@ -357,7 +358,8 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
 								while (p_wwwip.www != null && !p_wwwip.www.isDone)
 									yield return null;
 
-								if (p_wwwip.www.error != null)
+								// an abort may have dropped the WWW
+								if (p_wwwip.www != null && p_wwwip.www.error != null)
 									Debug.Log("onAsynchronouslyLoadFile p_wwwip.www.error != null. Failed to download: " + p_wwwip.www.url);
 							}
 						}
@@ -376,7 +378,8 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
 								while (p_wwwip.www != null && !p_wwwip.www.isDone)
 									yield return null;
 
-								if (p_wwwip.www.error != null)
+								// an abort may have dropped the WWW
+								if (p_wwwip.www != null && p_wwwip.www.error != null)
 									Debug.Log("onAsynchronouslyLoadFile p_wwwip.www.error != null. Failed to download: " + p_wwwip.www.url);
 							}
 							else
@@ -416,6 +419,11 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
 
 										while (p_wwwip.www != null && !p_wwwip.www.isDone)
 											yield return null;
+
+										// an abort has dropped the WWW and the element: no other
+										// location is tried
+										if (p_wwwip.abortFileTransfert)
+											break;
 
 										// elementCurrentlyDownloaded is read here, not the
 										// argument, so it must still be the element this coroutine
@@ -496,6 +504,13 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
 					catch (Exception e)
 					{
 						Debug.LogError(e.ToString() + "\n" + e.StackTrace.ToString());
+						// a throwing callback must not stall the queue nor keep the WWW
+						p_wwwip.freeWWWMemory();
+						if (elementCurrentlyDownloaded != null && elementCurrentlyDownloaded.wwwip == p_wwwip)
+						{
+							list.removeElementToDownload(p_wwwip);
+							elementCurrentlyDownloaded = null;
+						}
 					}
 				}
 			}

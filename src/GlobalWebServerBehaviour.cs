@@ -150,6 +150,8 @@ public class GlobalWebServerBehaviour : MonoBehaviour, IMessageObserver
 
 				}
 			}
+			// the callbacks have read the result: the request is freed
+			www.Dispose();
 		}
 	}
 	#endregion

@@ -99,14 +99,14 @@ public sealed class MessageDispatcher
         MessageObserverList list = null;
         if(observers.TryGetValue(msg.GetType(), out list))
         {
-            // The length is captured first, so observers attached during this loop wait for the
-            // next message. The bound check below skips slots left past the end when an observer
-            // detaches during the loop.
-            for(int i=0, length =list.Count; i<length; ++i)
+            // A copy is walked, so observers attached during this loop wait for the next message
+            // and one detaching shifts no other; an observer detached before its turn is skipped.
+            IMessageObserver[] copy = list.ToArray();
+            for(int i=0, length =copy.Length; i<length; ++i)
             {
-                if(i < list.Count)
+                if(list.Contains(copy[i]))
                 {
-                    IMessageObserver obs = list[i];
+                    IMessageObserver obs = copy[i];
                     obs.OnMessage(msg);
                 }
             }

@@ -71,9 +71,8 @@ public class PlayerStatistics
 	{
 		bool returnValue = true;
 
-		// A trailing line separator yields an empty last element, which is parsed like any other
-		// line.
-		string[] splittedFileContent = p_fileContent.Split(GlobalUtils.LINE_SEPARATOR_ARRAY);
+		// Trailing line separators are dropped first, so they yield no empty last element.
+		string[] splittedFileContent = p_fileContent.TrimEnd(GlobalUtils.LINE_SEPARATOR_ARRAY).Split(GlobalUtils.LINE_SEPARATOR_ARRAY);
 		if(splittedFileContent != null)
 		{
 			for(int i=0, length=splittedFileContent.Length; i<length; i++)

@@ -18,8 +18,8 @@ public class PlayerStatisticsEvaluator : MonoBehaviour
     /// </summary>
     private static int								hashCounterThemes=1;
     /// <summary>
-    /// The counters are static, so ids keep growing across ClearCaches and Initialize calls and are
-    /// never reused.
+    /// The counters are static; ClearCaches restarts them, so ids stay within their bits of the
+    /// cache key.
     /// </summary>
     private static int								hashCounterLayouts=1;
 	private Dictionary<string, int>					layoutsHashIdentifiers = new Dictionary<string, int>();
@@ -66,6 +66,8 @@ public class PlayerStatisticsEvaluator : MonoBehaviour
         cacheLayoutBestTime.Clear();
         cacheThemeBestScore.Clear();
         cacheThemeMedals.Clear();
+        PlayerStatisticsEvaluator.hashCounterThemes = 1;
+        PlayerStatisticsEvaluator.hashCounterLayouts = 1;
 
         // Initialize
         if (playerStatistics != null && playerStatistics.statistics != null) {

@@ -396,7 +396,7 @@ public sealed class ThemeManager : MonoBehaviour
     {
         get
         {
-            object target = instance.Target;
+            object target = (instance != null) ? instance.Target : null;
 
             return target as ThemeManager;
         }

@@ -94,6 +94,13 @@ public class FoundationTests
 			Assert.Equal(-1, l_eval.GetLayoutBestTime("asian", "nope", Mode.MODE_SINGLE_PLAYER, State.STATE_WON, Difficulty.DIFFICULTY_NORMAL));
 			Assert.Equal(-1, l_eval.GetThemeBestScore("easter", Mode.MODE_SINGLE_PLAYER, State.STATE_WON, Difficulty.DIFFICULTY_NORMAL));
 			Assert.Equal(0, l_eval.GetCountOfLayoutsDoneForMedals("easter", Difficulty.DIFFICULTY_NORMAL));
+			// the caches cleared as often as a long session does: queries keep their own results
+			for (int l_i = 0; l_i < 1200; l_i++)
+			{
+				l_eval.ClearCaches();
+				Assert.Equal(300, l_eval.GetLayoutBestScore("asian", "L2", Mode.MODE_SINGLE_PLAYER, State.STATE_WON, Difficulty.DIFFICULTY_NORMAL));
+				Assert.Equal(700, l_eval.GetLayoutBestScore("asian", "L1", Mode.MODE_SINGLE_PLAYER, State.STATE_WON, Difficulty.DIFFICULTY_NORMAL));
+			}
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
@@ -158,6 +165,37 @@ public class FoundationTests
 			RunMigration(l_world, "/Caches/", UserPreferences.CURRENT_VERSION);
 			Assert.False(PlayerPrefs.HasKey(GlobalUtils.GetPlayerStatisticsRegistryEntry(UserPreferences.IDENTIFIER_PLAYER_0)));
 		}
+	}
+
+	// notes each message; detaches itself on the first when asked
+	private class Observer : IMessageObserver
+	{
+		public int count;
+		public bool detach;
+
+		void IMessageObserver.OnMessage(IMessage p_msg)
+		{
+			count++;
+			if (detach)
+			{
+				MessageDispatcher.Instance.detachObserver(this);
+			}
+		}
+	}
+
+	[Fact]
+	public void ObserverDetachingOnAMessageSkipsNoOther()
+	{
+		MessageDispatcher.Instance.Destroy();
+		Observer l_first = new Observer { detach = true };
+		Observer l_second = new Observer();
+		MessageDispatcher.Instance.attachObserver(l_first, typeof(MessageEnableInputs));
+		MessageDispatcher.Instance.attachObserver(l_second, typeof(MessageEnableInputs));
+		MessageDispatcher.Instance.postMessage(MessageEnableInputs.Create());
+		MessageDispatcher.Instance.postMessage(MessageEnableInputs.Create());
+		Assert.Equal(1, l_first.count);
+		Assert.Equal(2, l_second.count);
+		MessageDispatcher.Instance.Destroy();
 	}
 
 	[Fact]
@@ -270,6 +308,8 @@ public class FoundationTests
 			PlayerPrefs.SetString(GlobalUtils.GetPlayerStatisticsRegistryEntry(l_player), LINE_A + "\nbroken line\n" + LINE_B);
 			Assert.Equal(new string[] { LINE_A }, Statistics(l_player).ConvertToStrings());
 			Assert.False(new PlayerStatistics().CreateFromFileContent(LINE_B + "\n" + LINE_A + "\nbroken"));
+			// the documented format ends with a line separator
+			Assert.True(new PlayerStatistics().CreateFromFileContent(LINE_A + "\r\n" + LINE_B + "\r\n"));
 		}
 	}
 }

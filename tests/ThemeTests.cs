@@ -53,6 +53,9 @@ public class ThemeTests : IMessageObserver
 	{
 		using (TestWorld l_world = new TestWorld())
 		{
+			// as in a fresh program: none before the scene builds one
+			typeof(ThemeManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			Assert.Null(ThemeManager.Instance);
 			BuildAndLoad(l_world);
 			ThemeManager l_themes = ThemeManager.Instance;
 			Assert.Equal(new List<bool> { true }, loaded);
@@ -144,6 +147,28 @@ public class ThemeTests : IMessageObserver
 			Assert.Contains(Localization.Get("loadingpercent", true).Replace("{0}", "66"), l_labels);
 			Assert.True(TestWorld.RunUntil(() => !l_panel.activeSelf));
 			Assert.Equal(1f, l_slider.value);
+		}
+	}
+
+	[Fact]
+	public void QueueGoesOnAfterAReusedBundleOrAThrowingCallback()
+	{
+		using (TestWorld l_world = new TestWorld())
+		{
+			Scene l_scene = BuildAndLoad(l_world);
+			Assert.True(TestWorld.RunUntil(() => !l_scene.themeLoadingPanel.activeSelf));
+			// a bundle kept with its files; then a bundle among them is taken from it, with no WWW
+			List<string> l_files = new List<string> { "inner.unity3d" };
+			WWWIP l_inner = new WWWIP(WWWIP.Type.TypeThemeAssetBundle, "inner.unity3d", null);
+			MessageDispatcher.Instance.postMessage(MessageDownloadAssetBundle.Create(new WWWIP(WWWIP.Type.TypeThemeAssetBundle, string.Format(BUNDLE_URL, "asian"), null), p_www => calls.Add("a ok"), p_www => calls.Add("a failed"), l_files));
+			MessageDispatcher.Instance.postMessage(MessageDownloadAssetBundle.Create(l_inner, p_www => calls.Add("b ok"), p_www => calls.Add("b failed"), l_files));
+			// a success callback that throws
+			WWWIP l_throwing = Web("easter");
+			MessageDispatcher.Instance.postMessage(MessageDownloadFile.Create(l_throwing, p_www => { throw new System.InvalidOperationException(); }, p_www => calls.Add("c failed")));
+			Queue("d", Web("halloween"));
+			Assert.True(TestWorld.RunUntil(() => calls.Count == 3, 5f));
+			Assert.Equal(new List<string> { "a ok", "b ok", "d ok" }, calls);
+			Assert.Null(l_throwing.www);
 		}
 	}
 
