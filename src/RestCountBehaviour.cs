@@ -33,6 +33,7 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 	{
 		MessageDispatcher.Instance.attachObserver(this,typeof(MessageInitializeGameComponents));
 		MessageDispatcher.Instance.attachObserver(this,typeof(MessageUpdateObjectsUsingTheme));
+		MessageDispatcher.Instance.attachObserver(this,typeof(MessageDestroyGameObjects));
 		MessageDispatcher.Instance.attachObserver(this,typeof(MessageMahjongEventNewTilePartiallySelected));
 		
 	}
@@ -163,6 +164,11 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 	// initialize
 	public void OnAssignThemeToObjects()
 	{
+		// destroyed quads get the theme when they are built again
+		if( dynamicBoards == null ) 
+		{
+			return;
+		}
 		// texture
 		Texture textureAtlas = ThemeManager.Instance.GetThemeTexture(ThemeStructure.TILES_DIFFUSE);
 		Texture textureAtlasBump = ThemeManager.Instance.GetThemeTexture(ThemeStructure.TILES_BUMP);
@@ -274,6 +280,9 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 			{
 				dynamicBoards[l_i].freeMemory();
 			}
+			// the next initialization builds the quads again
+			dynamicBoards = null;
+			isInitialized = false;
 		}
 	}
 
@@ -378,9 +387,9 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		float l_cf1 = Mathf.Min(1, Mathf.Max( 0, p_currentBoard.userFloat5 * (1 - l_cf)));
 		p_material.SetColor("_Color",new Color(1,1,1,l_cf1));
 		
-		// The quad is hidden if it never reached the showing point, or once l_cf reaches 0.4.
+		// The quad is hidden if it never reached the showing point, or once l_cf reaches 1 (alpha 0).
 		// Clearing the stored values lets the slot be chosen again.
-		if (p_currentBoard.userFloat4 < START_SHOWING || l_cf >= FADE_DURATION) 
+		if (p_currentBoard.userFloat4 < START_SHOWING || l_cf >= 1) 
 		{			
 			p_currentBoard.isReadyToBeActivated = false;
 			p_currentBoard.gameObject.SetActive(false);

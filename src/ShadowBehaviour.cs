@@ -45,6 +45,7 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 	{
 		MessageDispatcher.Instance.attachObserver(this,typeof(MessageUpdateObjectsUsingTheme));
 		MessageDispatcher.Instance.attachObserver(this,typeof(MessageInitializeGameComponents));
+		MessageDispatcher.Instance.attachObserver(this,typeof(MessageDestroyGameObjects));
 		MessageDispatcher.Instance.attachObserver(this,typeof(MessageComputeNewGameShadows));
 		MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongGridReadyToBePlayed));
 	}
@@ -167,6 +168,11 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 	// initialize
 	public void OnAssignThemeToObjects()
 	{
+		// destroyed shadows get the theme when they are built again
+		if( materialShadowsStatic == null ) 
+		{
+			return;
+		}
 		// texture
 		Texture textureAtlas = ThemeManager.Instance.GetThemeTexture(ThemeStructure.TILES_DIFFUSE);
 		materialShadowsStatic.SetTexture("_MainTex",textureAtlas);
@@ -188,8 +194,8 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		float l_zStart = MahjongManager.Instance.l_zStart + (-0.7f);
 		
 		int l_numInstanceIndex = 0;
-		// Stops adding tiles once the vertex budget is reached.
-		for(int l_i = 0,l_num = l_mahjongGrid.getCountOfTiles(),l_end = MAX_SHADOW_QUADS * 4; l_i < l_num && l_numInstanceIndex < l_end; ++l_i) 
+		// Stops adding tiles once the vertex budget has no room for a tile's four quads (16 vertices).
+		for(int l_i = 0,l_num = l_mahjongGrid.getCountOfTiles(),l_end = MAX_SHADOW_QUADS * 4; l_i < l_num && l_numInstanceIndex + 16 <= l_end; ++l_i) 
 		{
 			int l_a = l_mahjongGrid.getShadowMasks(l_i);
 			// has shadows
@@ -342,5 +348,14 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 	// destroy
 	public void OnDestroyObjects()
 	{
+		if( isInitialized ) 
+		{
+			Destroy(gameObjectShadowsStatic);
+			Destroy(meshShadowsStatic);
+			Destroy(materialShadowsStatic);
+			// the next initialization builds them again
+			materialShadowsStatic = null;
+			isInitialized = false;
+		}
 	}
 }

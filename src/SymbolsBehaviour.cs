@@ -51,6 +51,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
   {
     MessageDispatcher.Instance.attachObserver(this, typeof(MessageUpdateObjectsUsingTheme));
     MessageDispatcher.Instance.attachObserver(this, typeof(MessageInitializeGameComponents));
+    MessageDispatcher.Instance.attachObserver(this, typeof(MessageDestroyGameObjects));
     MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongEventNewAssociation));
     MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongEventNewUndo));
     MessageDispatcher.Instance.attachObserver(this, typeof(MessageShowSpecifiedGameAdvice));
@@ -339,6 +340,11 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
   
   public void OnAssignThemeToObjects()
   {
+    // destroyed boards get the theme when they are built again
+    if(staticBoard == null)
+    {
+      return ;
+    }
     Texture diffuse = ThemeManager.Instance.GetThemeTexture(ThemeStructure.TILES_DIFFUSE);
     Texture bump =ThemeManager.Instance.GetThemeTexture(ThemeStructure.TILES_BUMP);
     
@@ -598,6 +604,10 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
         dynamicBoardsCombos[i] = null;
       }
     }
+    // the next initialization builds the boards again
+    dynamicBoards = null;
+    dynamicBoardsCombos = null;
+    isInitialized = false;
   } 
   /* -------------------------------------------------------------------------- */
   private void FillStaticArrays()
@@ -759,13 +769,18 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
   {
     delegateAssociatedOnUpdate(p_coef, p_material, p_parentBoard, p_currentBoard, null, p_mahjongGrid);
     
-    // Unlike the advice and undo handlers, this restores both tiles without checking whether they
-    // are associated.
+    // Like the advice and undo handlers, only tiles no longer associated go back to the static mesh.
     if(p_coef <= 0.0f)
     {
       // the dynamic models have decreased their visibility to nullify. They can now degenerate themselves.
-      p_parentBoard.restoreInstanceWithoutUpdatingMesh(p_currentBoard.tile1);
-      p_parentBoard.restoreInstanceWithoutUpdatingMesh(p_currentBoard.tile2);
+      if(!p_mahjongGrid.isTileAssociated(p_currentBoard.tile1))
+      {
+        p_parentBoard.restoreInstanceWithoutUpdatingMesh(p_currentBoard.tile1);
+      }
+      if(!p_mahjongGrid.isTileAssociated(p_currentBoard.tile2))
+      {
+        p_parentBoard.restoreInstanceWithoutUpdatingMesh(p_currentBoard.tile2);
+      }
       p_parentBoard.updateMesh(MahjongRenderingComponent.UpdateMesh.TRIANGLES);
     }
   }

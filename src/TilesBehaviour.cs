@@ -55,6 +55,7 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
 		// Register to all the message we are interested in from the message dispatcher
 		MessageDispatcher.Instance.attachObserver(this, typeof(MessageInitializeGameComponents));
 		MessageDispatcher.Instance.attachObserver(this, typeof(MessageUpdateObjectsUsingTheme));
+		MessageDispatcher.Instance.attachObserver(this, typeof(MessageDestroyGameObjects));
 		MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongEventNewAssociation));
         MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongEventNewUndo));
         MessageDispatcher.Instance.attachObserver(this, typeof(MessageMahjongEventNewTilePartiallySelected));
@@ -324,6 +325,9 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
 
     public void OnAssignThemeToObjects()
     {
+        // Destroyed boards get the theme when they are built again
+        if (staticBoard == null)
+            return;
         // Refill the textures
         Texture mainTex = ThemeManager.Instance.GetThemeTexture(ThemeStructure.TILES_BACKGROUND_DIFFUSE);
         staticBoard.material.SetTexture("_MainTex", mainTex);
@@ -685,6 +689,11 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
             staticBoard.freeMemory();
             staticBoard = null;
         }
+        // The next initialization builds the boards again
+        dynamicBoardsOpaques = null;
+        dynamicBoardsTransparents = null;
+        dynamicBoardsCombos = null;
+        isInitialized = false;
     }
 
 	private void FillStaticArrays()

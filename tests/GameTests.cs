@@ -403,6 +403,36 @@ public class GameTests : IMessageObserver
 			MessageDispatcher.Instance.postMessage(MessageLoadNewGameLayout.Create(0, "Stack", "0,0,0\n0,0,1"));
 			Assert.Equal(new string[] { "lost" }, log);
 			Assert.Equal(MahjongManager.GameState.LOST, MahjongManager.Instance.GetGameState());
+
+			// a pair (three quads each), then lone tiles (four each) up to the 200-quad budget
+			MessageDispatcher.Instance.postMessage(MessageLoadNewGameLayout.Create(0, "Wide", "100,0,0\n102,0,0\n" + Layout(50, 10, 4)));
+			l_shadows = Field<Mesh>(scene.shadows, "meshShadowsStatic").triangles;
+			Assert.Equal((6 + 48 * 4) * 2, Enumerable.Range(0, l_shadows.Length / 3).Count(l_i => l_shadows[l_i * 3] != l_shadows[l_i * 3 + 1]));
+		}
+	}
+
+	[Fact]
+	public void DestroyedBoardsAreFreedAndBuiltAgainByTheNextGame()
+	{
+		using (TestWorld l_world = new TestWorld())
+		{
+			MahjongGrid l_grid = Deal(l_world, ROW);
+			MessageDispatcher.Instance.postMessage(MessageDestroyGameObjects.Create());
+			Assert.Null(scene.tiles.GetStaticBoardPositionsData());
+			Assert.Null(scene.symbols.GetStaticBoardPositionsData());
+			TestWorld.Run(0.2f);
+			MessageDispatcher.Instance.postMessage(MessageUpdateObjectsUsingTheme.Create());
+			Assert.Empty(EngineLoop.Exceptions);
+			// a new game builds them again
+			MessageDispatcher.Instance.postMessage(MessageCreateNewGameFromCurrentLayout.Create(1));
+			l_grid = MahjongManager.Instance.mahjongGrid;
+			int[] l_pair = FreePair(l_grid);
+			Click(l_pair[0]);
+			Click(l_pair[1]);
+			Assert.Single(Active(scene.tiles, TRANSPARENTS));
+			Assert.Single(Active(scene.symbols, DYNAMICS));
+			Assert.True(Drawn(scene.tiles, 1) && Drawn(scene.symbols, 1));
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
 
