@@ -317,7 +317,7 @@ public class GameTests : IMessageObserver
 	{
 		using (TestWorld l_world = new TestWorld())
 		{
-			MahjongGrid l_grid = Deal(l_world, Layout(14, 7, 4));
+			MahjongGrid l_grid = Deal(l_world, Layout(34, 9, 4));
 			UILabel l_label = scene.scoreAndTime.comboLabel;
 			foreach (int l_length in new int[] { 2, 4 })
 			{
@@ -344,6 +344,21 @@ public class GameTests : IMessageObserver
 				Assert.Empty(Active(scene.symbols, COMBOS));
 			}
 			Assert.Equal(6 * 20 + 100 + 300, MahjongManager.Instance.GetCurrentScore());
+
+			// a full list (9) fading out when a new chain starts: its first pair takes the last board,
+			// which animates as the others do
+			for (int l_i = 0; l_i < 11; l_i++)
+			{
+				int[] l_pair = FreePair(l_grid);
+				Click(l_pair[0]);
+				Click(l_pair[1]);
+				if (l_i == 8)
+				{
+					TestWorld.Run(4.2f);
+				}
+			}
+			Assert.Equal(10, Active(scene.tiles, COMBOS).Count);
+			Assert.All(Active(scene.tiles, COMBOS).Concat(Active(scene.symbols, COMBOS)), l_b => Assert.True(l_b.material.color.a > 0));
 		}
 	}
 
