@@ -89,8 +89,8 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 	// initialize
 	public void OnInitializeObjects()
 	{
-		// Meshes and materials are built once; later initializations only hide the pooled quads
-		// and reapply the theme.
+		// Meshes and materials are built once (again after OnDestroyObjects); later initializations
+		// only hide the pooled quads and reapply the theme.
 		if( !isInitialized ) 
 		{
 			dynamicBoards = new MahjongRenderingComponent[10];

@@ -183,8 +183,8 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
     MahjongManager l_mahjongManager = MahjongManager.Instance;
     MahjongGrid l_mahjongGrid = l_mahjongManager.mahjongGrid;
     
-    // The first call builds the boards. Later calls only hide every dynamic and combo board before
-    // the static mesh is refilled.
+    // The first call (and the first after OnDestroyObjects) builds the boards. Later calls only hide
+    // every dynamic and combo board before the static mesh is refilled.
     if(!isInitialized)
     {
       // Parent Stuff
