@@ -3,7 +3,7 @@ using System;
 
 /// <summary>
 /// Shared yes/no/ok box. It holds one pending callback, which is replaced by each Show call and
-/// cleared after use.
+/// cleared before it is called.
 /// </summary>
 [AddComponentMenu("Game/UI/Message Box Container")]
 public class MessageBoxController : MonoBehaviour
@@ -82,9 +82,11 @@ public class MessageBoxController : MonoBehaviour
 
         if (callback != null)
         {
-            callback(true);
-            // The callback is cleared after it runs, so a second click cannot call it again.
+            // The callback is cleared before it runs, so a second click cannot call it again and
+            // a dialog it opens keeps its own callback.
+            Action<bool> l_callback = callback;
             callback = null;
+            l_callback(true);
         }
     }
 
@@ -95,8 +97,9 @@ public class MessageBoxController : MonoBehaviour
 
         if (callback != null)
         {
-            callback(false);
+            Action<bool> l_callback = callback;
             callback = null;
+            l_callback(false);
         }
     }
 

@@ -412,6 +412,18 @@ public class StartTests
 			Assert.False(Shown(scene.messageBoxPanel));
 			Assert.True(Shown(scene.soundPanel));
 			Assert.Equal(2, l_answers.Count);
+
+			// an answer that opens another box leaves that box its own callback
+			Action<bool> l_followUp = p_yes => scene.toolbar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_INFO, "scoretime.score", l_answers.Add);
+			scene.toolbar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_QUESTION, "scoretime.score", l_followUp);
+			Do("click MessageBoxYes");
+			Do("click MessageBoxOk");
+			scene.toolbar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_QUESTION, "scoretime.score", l_followUp);
+			Do("click MessageBoxNo");
+			Do("click MessageBoxOk");
+			Settle();
+			Assert.Equal(new bool[] { true, false, true, true }, l_answers);
+			Assert.True(Shown(scene.soundPanel));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
