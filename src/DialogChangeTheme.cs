@@ -169,6 +169,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 		_isInitializationInProgress = true;
 
 		this.workingPlayerId = UserPreferences.GetCurrentPlayerID();
+		this.workingDifficulty = UserPreferences.GetCurrentDifficulty();
 		UpdateLanguageList();
 		InitializePlayerCombo();
 		UpdateDifficultyList();

@@ -335,10 +335,23 @@ public class StartTests
 			try
 			{
 				scene = l_world.Start();
+				// the player plays novice and has won ten asian layouts there
+				UserPreferences.SetCurrentDifficulty(StatisticEntry.Difficulty.DIFFICULTY_NOVICE);
+				for (int l_i = 0; l_i < 10; l_i++)
+				{
+					StatisticEntry l_entry = new StatisticEntry();
+					l_entry.SetMode(StatisticEntry.Mode.MODE_SINGLE_PLAYER);
+					l_entry.SetDifficulty(StatisticEntry.Difficulty.DIFFICULTY_NOVICE);
+					l_entry.SetThemeName("asian");
+					l_entry.SetLayoutName(ThemeManager.Instance.GetThemeLayoutName(l_i));
+					l_entry.SetState(StatisticEntry.State.STATE_WON);
+					StatisticsManager.Instance.AddPlayerStatisticEntry(UserPreferences.GetCurrentPlayerID(), l_entry);
+				}
 				// opened for the first time, it shows the player's medals and closes on the game in progress
 				MahjongGrid l_board = Grid;
 				Do("click ButtonTheme");
-				Assert.True(TestWorld.RunUntil(() => scene.dialogTheme.medals[0].alpha == 0.2f), "medals not drawn");
+				Assert.True(TestWorld.RunUntil(() => scene.dialogTheme.medals[1].alpha == 0.2f), "medals not drawn");
+				Assert.Equal(1f, scene.dialogTheme.medals[0].alpha);
 				Assert.True(Shown(scene.Find("ThemeClose")));
 				Do("escape");
 				Settle();
