@@ -118,7 +118,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 	/// <summary>
 	/// Completion of any theme load, whether started here or by the retry after a failure. On
 	/// failure the broken theme is removed from disk and the previous theme is reloaded once the
-	/// alert is closed.
+	/// alert is closed; that reload leaves this dialog open, with no layout dialog.
 	/// </summary>
 	private void OnThemeLoaded(bool p_isSuccess)
 	{
@@ -127,7 +127,9 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 			// Success path. The dialog stays on the stack, presumably so the layout dialog opened
 			// by CallFunc can return to it. The fallback is cleared so a later failure will not
 			// reload a stale theme.
-			this.CloseDialogButKeepOnStack();
+			if(this._functionToCallWhenThemeLoaded != null) {
+				this.CloseDialogButKeepOnStack();
+			}
 
 			if(this._themeToPutInRegistryWhenThemeLoaded != null) {
 				UserPreferences.SetCurrentTheme(this._themeToPutInRegistryWhenThemeLoaded);
@@ -148,6 +150,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 		        + " was removed from device.");
 
             this._themeToPutInRegistryWhenThemeLoaded = null;
+            this._functionToCallWhenThemeLoaded = null;
             this._mainToolBar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_ALERT, 
 				"dialog.selecttheme.dialog.corruptedThemeFile",
 				this.OnCorruptThemeFileDialogClosed);

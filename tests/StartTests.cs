@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
@@ -388,6 +390,30 @@ public class StartTests
 			{
 				Localization.language = "English";
 			}
+		}
+	}
+
+	[Fact]
+	public void ThemeThatFailsToLoadBringsBackThePreviousOneInTheThemeDialog()
+	{
+		using (TestWorld l_world = new TestWorld())
+		{
+			scene = l_world.Start();
+			Do("click ButtonTheme");
+			// the new theme's bundle cannot be fetched; the previous one can again
+			IWebProxy l_proxy = HttpClient.DefaultProxy;
+			HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
+			Do("click ThemeHalloween");
+			Assert.True(TestWorld.RunUntil(() => Shown(scene.messageBoxPanel)), "no alert");
+			HttpClient.DefaultProxy = l_proxy;
+			Do("click MessageBoxOk");
+			Assert.True(TestWorld.RunUntil(() => ThemeManager.Instance.isThemeLoaded), "previous theme not back");
+			Settle();
+			Assert.Equal("asian", ThemeManager.Instance.GetThemeName());
+			Assert.True(Shown(scene.changeThemePanel));
+			Assert.False(Shown(scene.changeLayoutPanel));
+			Assert.Equal(1, scene.toolbar.GetClosingStackSize());
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
 
