@@ -517,9 +517,9 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
         {
             int h = 0, m = 0, s = 0;
             GlobalUtils.ConvertToHoursMinutesSeconds((float)l_total, out h, out m, out s);
-            // Text is set only when minutes are above 1, even when there are hours. For a total of
-            // 0, the label is left untouched.
-            if (m > 1)
+            // Text is set when there are hours or more than 1 minute. For a total of 0, the label
+            // is left untouched.
+            if (h > 0 || m > 1)
             {
                 this.labelTotalTime.GetComponent<UILabel>().text =
                     Localization.Get("dialog.selecttheme.label.totalPlayingTime").
@@ -633,6 +633,10 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 				
 			UnityEngine.Debug.Log("Downloading theme at: " + l_remoteFile);
 			StartCoroutine("SendMessageToDownloadThemeFile", l_remoteFile);
+		}
+		else {
+			_mainToolBar.HideThemeLoadingPanel();
+			this.OnThemeStructureFileLoadingFailed(null);
 		}
 	}
 
