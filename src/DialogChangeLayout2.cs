@@ -603,6 +603,8 @@ public class DialogChangeLayout2 : MonoBehaviour, IMessageObserver
 				if (p_state == WebServerStatsUsingPlayer.State.NOK_APPLICATION_NOT_CONNECTED) 
 				{
 					_mainToolBar.ShowBottomInformation(this.gameObject, "bottomLine.applicationFailedToConnectToServer", 5.0f, false);
+					// asked again at the next opening
+					_invalidateStats = true;
 				} 
 				else if (p_state == WebServerStatsUsingPlayer.State.NOK_PLAYER_NOT_CREATED) 
 				{

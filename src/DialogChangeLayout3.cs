@@ -62,9 +62,8 @@ public class DialogChangeLayout3 : MonoBehaviour, IMessageObserver
 
 	void OnEnable()
 	{
-		// Clearing both fields makes Update treat the next selection as a change and redraw the
-		// highlight.
-		lastSelectedLayout = null;
+		// Clearing the selection makes Update switch off the highlight left from the last opening
+		// and treat the next selection as a change.
 		_selectedLayout = null;
 
 		this.workingTheme = UserPreferences.GetCurrentTheme();
@@ -226,6 +225,8 @@ public class DialogChangeLayout3 : MonoBehaviour, IMessageObserver
 				if (p_state == WebServerStatsUsingPlayer.State.NOK_APPLICATION_NOT_CONNECTED) 
 				{
 					_mainToolBar.ShowBottomInformation(this.gameObject, "bottomLine.applicationFailedToConnectToServer", 5.0f, false);
+					// asked again at the next opening
+					_invalidateStats = true;
 				} 
 				else if (p_state == WebServerStatsUsingPlayer.State.NOK_PLAYER_NOT_CREATED) 
 				{
@@ -266,8 +267,8 @@ public class DialogChangeLayout3 : MonoBehaviour, IMessageObserver
 
 	/// <summary>
 	/// Selection is written through the static OnNewLayoutSelected, and the change is applied here
-	/// one frame later. Only the first UISprite found under the layout object is toggled as the
-	/// highlight.
+	/// one frame later. Only the first UISprite found under the layout object, shown or hidden, is
+	/// toggled as the highlight.
 	/// </summary>
 	private void Update()
 	{
@@ -275,12 +276,12 @@ public class DialogChangeLayout3 : MonoBehaviour, IMessageObserver
 		{
 			if(lastSelectedLayout != null)
 			{
-				lastSelectedLayout.GetComponentInChildren<UISprite>().gameObject.SetActive(false);
+				lastSelectedLayout.GetComponentInChildren<UISprite>(true).gameObject.SetActive(false);
 			}
 			
 			if(_selectedLayout != null)
 			{
-				_selectedLayout.GetComponentInChildren<UISprite>().gameObject.SetActive(true);
+				_selectedLayout.GetComponentInChildren<UISprite>(true).gameObject.SetActive(true);
 			}
 
 			UpdateStatisticsForLayout(_selectedLayout);

@@ -224,6 +224,12 @@ public class DialogWin : MonoBehaviour {
             webServerStatsAddEntry  = new WebServerStatsADD_A_GAME_STATISTICS(l_statisticEntry, workingPlayerId, OnPlayerStatisticsPostedToWebsite);
 			webServerStatsAddEntry.DoUpdate();
         }
+        else
+        {
+            // Nothing is posted, so no server answer comes.
+            _mainToolBar.HideBottomInformation(gameObject);
+            layoutDataManager.SetWebValuesToUnpossibleToRead();
+        }
 
         StopCoroutine("UpdateStaticPlayerData");
         StartCoroutine("UpdateStaticPlayerData");

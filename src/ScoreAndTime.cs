@@ -87,6 +87,7 @@ public class ScoreAndTime : MonoBehaviour, IMessageObserver
             OnScoreUpdated(0);
             OnTimeUpdated(0);
 
+            Destroy(avatarTexture.mainTexture);
             avatarTexture.mainTexture = null;
             StartCoroutine(UpdateAvatarTexture());
         }
@@ -119,10 +120,17 @@ public class ScoreAndTime : MonoBehaviour, IMessageObserver
             {
                 WWW l_www = new WWW(l_photoPath);
                 yield return l_www;
-                if (l_www.error == null && l_www.texture != null && l_www.texture.width > 32)
+                // Each read of texture makes a new one, so it is read once.
+                Texture2D l_texture = l_www.error == null ? l_www.texture : null;
+                l_www.Dispose();
+                if (l_texture != null && l_texture.width > 32)
                 {
                     avatarTexture.gameObject.SetActive(true);
-                    avatarTexture.mainTexture = l_www.texture;
+                    avatarTexture.mainTexture = l_texture;
+                }
+                else
+                {
+                    Destroy(l_texture);
                 }
             }
         }

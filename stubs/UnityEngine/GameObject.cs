@@ -98,9 +98,9 @@ namespace UnityEngine
 			return l_list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>(bool p_includeInactive = false)
 		{
-			T[] l_all = GetComponentsInChildren<T>(false);
+			T[] l_all = GetComponentsInChildren<T>(p_includeInactive);
 			return l_all.Length > 0 ? l_all[0] : default(T);
 		}
 
