@@ -389,6 +389,10 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 				this.themeDataManager.UpdateServerRelatedFields(webServerStartsBestScores.readTask.dataRead, false);
 				this.themeDataManager.FadeServerData(true);
 			}
+			else if(p_state == WebServerStatsUsingPlayer.State.NOK_APPLICATION_NOT_CONNECTED) {
+				// asked again at the next opening
+				this._invalidateStats = true;
+			}
 		}
 		else {
 			UnityEngine.Debug.Log("Abort field updating because a new stats server call has been asked");
