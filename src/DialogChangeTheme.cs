@@ -118,7 +118,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 	/// <summary>
 	/// Completion of any theme load, whether started here or by the retry after a failure. On
 	/// failure the broken theme is removed from disk and the previous theme is reloaded once the
-	/// alert is closed.
+	/// alert is closed; that reload leaves this dialog open, with no layout dialog.
 	/// </summary>
 	private void OnThemeLoaded(bool p_isSuccess)
 	{
@@ -127,7 +127,9 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 			// Success path. The dialog stays on the stack, presumably so the layout dialog opened
 			// by CallFunc can return to it. The fallback is cleared so a later failure will not
 			// reload a stale theme.
-			this.CloseDialogButKeepOnStack();
+			if(this._functionToCallWhenThemeLoaded != null) {
+				this.CloseDialogButKeepOnStack();
+			}
 
 			if(this._themeToPutInRegistryWhenThemeLoaded != null) {
 				UserPreferences.SetCurrentTheme(this._themeToPutInRegistryWhenThemeLoaded);
@@ -148,6 +150,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 		        + " was removed from device.");
 
             this._themeToPutInRegistryWhenThemeLoaded = null;
+            this._functionToCallWhenThemeLoaded = null;
             this._mainToolBar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_ALERT, 
 				"dialog.selecttheme.dialog.corruptedThemeFile",
 				this.OnCorruptThemeFileDialogClosed);
@@ -169,6 +172,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 		_isInitializationInProgress = true;
 
 		this.workingPlayerId = UserPreferences.GetCurrentPlayerID();
+		this.workingDifficulty = UserPreferences.GetCurrentDifficulty();
 		UpdateLanguageList();
 		InitializePlayerCombo();
 		UpdateDifficultyList();
@@ -385,6 +389,10 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 				this.themeDataManager.UpdateServerRelatedFields(webServerStartsBestScores.readTask.dataRead, false);
 				this.themeDataManager.FadeServerData(true);
 			}
+			else if(p_state == WebServerStatsUsingPlayer.State.NOK_APPLICATION_NOT_CONNECTED) {
+				// asked again at the next opening
+				this._invalidateStats = true;
+			}
 		}
 		else {
 			UnityEngine.Debug.Log("Abort field updating because a new stats server call has been asked");
@@ -513,9 +521,9 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
         {
             int h = 0, m = 0, s = 0;
             GlobalUtils.ConvertToHoursMinutesSeconds((float)l_total, out h, out m, out s);
-            // Text is set only when minutes are above 1, even when there are hours. For a total of
-            // 0, the label is left untouched.
-            if (m > 1)
+            // Text is set when there are hours or more than 1 minute. For a total of 0, the label
+            // is left untouched.
+            if (h > 0 || m > 1)
             {
                 this.labelTotalTime.GetComponent<UILabel>().text =
                     Localization.Get("dialog.selecttheme.label.totalPlayingTime").
@@ -629,6 +637,10 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 				
 			UnityEngine.Debug.Log("Downloading theme at: " + l_remoteFile);
 			StartCoroutine("SendMessageToDownloadThemeFile", l_remoteFile);
+		}
+		else {
+			_mainToolBar.HideThemeLoadingPanel();
+			this.OnThemeStructureFileLoadingFailed(null);
 		}
 	}
 

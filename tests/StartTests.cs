@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using UnityEngine;
 using Xunit;
 
@@ -335,10 +337,23 @@ public class StartTests
 			try
 			{
 				scene = l_world.Start();
+				// the player plays novice and has won ten asian layouts there
+				UserPreferences.SetCurrentDifficulty(StatisticEntry.Difficulty.DIFFICULTY_NOVICE);
+				for (int l_i = 0; l_i < 10; l_i++)
+				{
+					StatisticEntry l_entry = new StatisticEntry();
+					l_entry.SetMode(StatisticEntry.Mode.MODE_SINGLE_PLAYER);
+					l_entry.SetDifficulty(StatisticEntry.Difficulty.DIFFICULTY_NOVICE);
+					l_entry.SetThemeName("asian");
+					l_entry.SetLayoutName(ThemeManager.Instance.GetThemeLayoutName(l_i));
+					l_entry.SetState(StatisticEntry.State.STATE_WON);
+					StatisticsManager.Instance.AddPlayerStatisticEntry(UserPreferences.GetCurrentPlayerID(), l_entry);
+				}
 				// opened for the first time, it shows the player's medals and closes on the game in progress
 				MahjongGrid l_board = Grid;
 				Do("click ButtonTheme");
-				Assert.True(TestWorld.RunUntil(() => scene.dialogTheme.medals[0].alpha == 0.2f), "medals not drawn");
+				Assert.True(TestWorld.RunUntil(() => scene.dialogTheme.medals[1].alpha == 0.2f), "medals not drawn");
+				Assert.Equal(1f, scene.dialogTheme.medals[0].alpha);
 				Assert.True(Shown(scene.Find("ThemeClose")));
 				Do("escape");
 				Settle();
@@ -379,6 +394,30 @@ public class StartTests
 	}
 
 	[Fact]
+	public void ThemeThatFailsToLoadBringsBackThePreviousOneInTheThemeDialog()
+	{
+		using (TestWorld l_world = new TestWorld())
+		{
+			scene = l_world.Start();
+			Do("click ButtonTheme");
+			// the new theme's bundle cannot be fetched; the previous one can again
+			IWebProxy l_proxy = HttpClient.DefaultProxy;
+			HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
+			Do("click ThemeHalloween");
+			Assert.True(TestWorld.RunUntil(() => Shown(scene.messageBoxPanel)), "no alert");
+			HttpClient.DefaultProxy = l_proxy;
+			Do("click MessageBoxOk");
+			Assert.True(TestWorld.RunUntil(() => ThemeManager.Instance.isThemeLoaded), "previous theme not back");
+			Settle();
+			Assert.Equal("asian", ThemeManager.Instance.GetThemeName());
+			Assert.True(Shown(scene.changeThemePanel));
+			Assert.False(Shown(scene.changeLayoutPanel));
+			Assert.Equal(1, scene.toolbar.GetClosingStackSize());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void MessageBoxAnswersItsCallbackAndRevealsTheDialogBelow()
 	{
 		using (TestWorld l_world = new TestWorld())
@@ -412,6 +451,18 @@ public class StartTests
 			Assert.False(Shown(scene.messageBoxPanel));
 			Assert.True(Shown(scene.soundPanel));
 			Assert.Equal(2, l_answers.Count);
+
+			// an answer that opens another box leaves that box its own callback
+			Action<bool> l_followUp = p_yes => scene.toolbar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_INFO, "scoretime.score", l_answers.Add);
+			scene.toolbar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_QUESTION, "scoretime.score", l_followUp);
+			Do("click MessageBoxYes");
+			Do("click MessageBoxOk");
+			scene.toolbar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_QUESTION, "scoretime.score", l_followUp);
+			Do("click MessageBoxNo");
+			Do("click MessageBoxOk");
+			Settle();
+			Assert.Equal(new bool[] { true, false, true, true }, l_answers);
+			Assert.True(Shown(scene.soundPanel));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
