@@ -273,6 +273,23 @@ public class StartTests
 		}
 	}
 
+	// the current player has won the first ten asian layouts, scores 1000 + index, times 100 + index
+	private static void WinTenAsianLayouts(StatisticEntry.Difficulty p_difficulty)
+	{
+		for (int l_i = 0; l_i < 10; l_i++)
+		{
+			StatisticEntry l_entry = new StatisticEntry();
+			l_entry.SetMode(StatisticEntry.Mode.MODE_SINGLE_PLAYER);
+			l_entry.SetDifficulty(p_difficulty);
+			l_entry.SetThemeName("asian");
+			l_entry.SetLayoutName(ThemeManager.Instance.GetThemeLayoutName(l_i));
+			l_entry.SetState(StatisticEntry.State.STATE_WON);
+			l_entry.SetScore(1000 + l_i);
+			l_entry.SetTime(100 + l_i);
+			StatisticsManager.Instance.AddPlayerStatisticEntry(UserPreferences.GetCurrentPlayerID(), l_entry);
+		}
+	}
+
 	[Fact]
 	public void LayoutDialogMedalPagesAndScoreTimeToggle()
 	{
@@ -281,18 +298,7 @@ public class StartTests
 			scene = l_world.Start();
 			// the player has won the ten layouts of the first page earlier
 			string l_player = UserPreferences.GetCurrentPlayerID();
-			for (int l_i = 0; l_i < 10; l_i++)
-			{
-				StatisticEntry l_entry = new StatisticEntry();
-				l_entry.SetMode(StatisticEntry.Mode.MODE_SINGLE_PLAYER);
-				l_entry.SetDifficulty(StatisticEntry.Difficulty.DIFFICULTY_NORMAL);
-				l_entry.SetThemeName("asian");
-				l_entry.SetLayoutName(ThemeManager.Instance.GetThemeLayoutName(l_i));
-				l_entry.SetState(StatisticEntry.State.STATE_WON);
-				l_entry.SetScore(1000 + l_i);
-				l_entry.SetTime(100 + l_i);
-				StatisticsManager.Instance.AddPlayerStatisticEntry(l_player, l_entry);
-			}
+			WinTenAsianLayouts(StatisticEntry.Difficulty.DIFFICULTY_NORMAL);
 			StatisticsManager.Instance.WritePlayerStatistics(l_player, null);
 			// the game starts again, its dialogs awake with these statistics
 			EngineLoop.Reset();
@@ -339,16 +345,7 @@ public class StartTests
 				scene = l_world.Start();
 				// the player plays novice and has won ten asian layouts there
 				UserPreferences.SetCurrentDifficulty(StatisticEntry.Difficulty.DIFFICULTY_NOVICE);
-				for (int l_i = 0; l_i < 10; l_i++)
-				{
-					StatisticEntry l_entry = new StatisticEntry();
-					l_entry.SetMode(StatisticEntry.Mode.MODE_SINGLE_PLAYER);
-					l_entry.SetDifficulty(StatisticEntry.Difficulty.DIFFICULTY_NOVICE);
-					l_entry.SetThemeName("asian");
-					l_entry.SetLayoutName(ThemeManager.Instance.GetThemeLayoutName(l_i));
-					l_entry.SetState(StatisticEntry.State.STATE_WON);
-					StatisticsManager.Instance.AddPlayerStatisticEntry(UserPreferences.GetCurrentPlayerID(), l_entry);
-				}
+				WinTenAsianLayouts(StatisticEntry.Difficulty.DIFFICULTY_NOVICE);
 				// opened for the first time, it shows the player's medals and closes on the game in progress
 				MahjongGrid l_board = Grid;
 				Do("click ButtonTheme");
