@@ -243,14 +243,14 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
 				dynamicBoardsTransparents[i].createGameObject("dynamic tiles transparent", tilesDynamicMaterial1, gameObject, 2, 6, 12, false,
 				                                      arrayVerticesTilesStatic, arrayNormalsTilesStatic, arrayColorsTilesStatic,
 				                                      null, null, null, arrayTrianglesTilesStatic, null, null,
-				                                      (MahjongRenderingComponent.delegateOnEvent)delegateAssociatedOnUpdate,
-				                                      (MahjongRenderingComponent.delegateOnEvent)delegateAssociatedOffUpdate,
+				                                      delegateAssociatedOnUpdate,
+				                                      delegateAssociatedOffUpdate,
 				                                      null,
 				                                      null,
 				                                      null, 
 				                                      null,
-				                                      (MahjongRenderingComponent.delegateOnEvent)delegateUndoOnUpdate,
-				                                      (MahjongRenderingComponent.delegateOnEvent)delegateUndoOffUpdate,
+				                                      delegateUndoOnUpdate,
+				                                      delegateUndoOffUpdate,
 				                                      null, 
 				                                      null);
 				dynamicBoardsTransparents[i].gameObject.SetActive(false);
@@ -275,8 +275,8 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
                       null,
                       null,
                       null,
-                      (MahjongRenderingComponent.delegateOnEvent)delegateComboOnUpdate,
-                      (MahjongRenderingComponent.delegateOnEvent)delegateComboOffUpdate
+                      delegateComboOnUpdate,
+                      delegateComboOffUpdate
 				);
 				dynamicBoardsCombos[i].gameObject.SetActive(false);
 			}
@@ -290,14 +290,14 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
 				dynamicBoardsOpaques[i].createGameObject("dynamic tiles opaque", tilesDynamicMaterial1, gameObject, 2, 6, 12, false,
 				                                      arrayVerticesTilesStatic, arrayNormalsTilesStatic, arrayColorsTilesStatic,
 				                                      null, null, null, arrayTrianglesTilesStatic,
-				                                      (MahjongRenderingComponent.delegateOnEvent)delegateAdviceOnUpdate,
-				                                      (MahjongRenderingComponent.delegateOnEvent)delegateAdviceOffUpdate,
+				                                      delegateAdviceOnUpdate,
+				                                      delegateAdviceOffUpdate,
 				                                      null, 
 				                                      null, 
 				                                      null, 
 				                                      null, 
-				                                      (MahjongRenderingComponent.delegateOnEvent)delegatePartiallySelectedOnUpdate,
-				                                      (MahjongRenderingComponent.delegateOnEvent)delegatePartiallySelectedOffUpdate,
+				                                      delegatePartiallySelectedOnUpdate,
+				                                      delegatePartiallySelectedOffUpdate,
 				                                      null, null, null, null); 
 				dynamicBoardsOpaques[i].gameObject.SetActive(false);
 			}
