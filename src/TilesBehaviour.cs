@@ -859,12 +859,12 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
 	{
         p_material.color = new Color(1, 1, 1, p_coef);
 
-        float shiftStart = p_currentBoard.userFloat4;
-        float shiftEnd = p_currentBoard.userFloat5;
+        float targetY = p_currentBoard.userFloat4;
+        float currentY = p_currentBoard.userFloat5;
 
         // Slides only while the current Y (userFloat5) differs from the target Y (userFloat4);
         // userFloat6 counts elapsed slide time, capped at TIME_FOR_COMBO_TRANSITION.
-        if (shiftEnd != shiftStart)
+        if (currentY != targetY)
         {
             float lerpCoef = 0.0f;
             float timeForLerp = p_currentBoard.userFloat6;
@@ -880,11 +880,11 @@ public class TilesBehaviour : MonoBehaviour , IRendering, IMessageObserver {
             {
                 timeForLerp = p_currentBoard.userFloat4;
                 p_currentBoard.userFloat5 = timeForLerp;
-                shiftEnd = timeForLerp;
+                currentY = timeForLerp;
             }
             float shiftX = p_currentBoard.userFloat1;
 
-            timeForLerp = EasingCurves.easeInQuad(lerpCoef, shiftEnd, shiftStart - shiftEnd, TIME_FOR_COMBO_TRANSITION);
+            timeForLerp = EasingCurves.easeInQuad(lerpCoef, currentY, targetY - currentY, TIME_FOR_COMBO_TRANSITION);
             p_currentBoard.userFloat5 = timeForLerp;
             float shiftY = timeForLerp;
             float shiftZ = p_currentBoard.userFloat3;
