@@ -403,7 +403,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
     // Moves the symbol left in steps of 5 world units until its screen x is at most 70 pixels.
     do
     {
-      l_camOffSet = boardCamera.WorldToScreenPoint(new Vector3((float)l_symbolX, (float)l_symbolY, (float)l_symbolZ)).x;
+      l_camOffSet = boardCamera.WorldToScreenPoint(new Vector3(l_symbolX, l_symbolY, l_symbolZ)).x;
       
       
   		/*
@@ -533,12 +533,12 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		  float k_yStart = MahjongManager.Instance.l_yStart;
 		  float k_zStart = MahjongManager.Instance.l_zStart-1;
 		   
-		  float l_tile1X = k_xStart + (float)k_xInc * mahjongGrid.getXOfTileAt(p_tile1);
-		  float l_tile1Y = k_yStart + (float)k_yInc * mahjongGrid.getYOfTileAt(p_tile1);
-		  float l_tile1Z = k_zStart + (float)k_zInc * mahjongGrid.getZOfTileAt(p_tile1);
-		  float l_tile2X = k_xStart + (float)k_xInc * mahjongGrid.getXOfTileAt(p_tile2);
-		  float l_tile2Y = k_yStart + (float)k_yInc * mahjongGrid.getYOfTileAt(p_tile2);
-		  float l_tile2Z = k_zStart + (float)k_zInc * mahjongGrid.getZOfTileAt(p_tile2);
+		  float l_tile1X = k_xStart + k_xInc * mahjongGrid.getXOfTileAt(p_tile1);
+		  float l_tile1Y = k_yStart + k_yInc * mahjongGrid.getYOfTileAt(p_tile1);
+		  float l_tile1Z = k_zStart + k_zInc * mahjongGrid.getZOfTileAt(p_tile1);
+		  float l_tile2X = k_xStart + k_xInc * mahjongGrid.getXOfTileAt(p_tile2);
+		  float l_tile2Y = k_yStart + k_yInc * mahjongGrid.getYOfTileAt(p_tile2);
+		  float l_tile2Z = k_zStart + k_zInc * mahjongGrid.getZOfTileAt(p_tile2);
 		  dynamicBoards[l_pos].addInstanceWithoutUpdatingMesh(mahjongGrid, 
 		                                                      p_tile1, 
 		                                                      0, 
@@ -757,7 +757,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
     // The alpha stays at 1 until coef reaches 0.66, then drops by 8 per unit of coef and is
     // clamped at 0. It reaches 0 at about coef 0.785. For example, coef 0.7 gives 1 - 0.04 * 8 =
     // 0.68.
-    p_material.SetColor("_Color", new Color(1, 1, 1, (float)Math.Max(0, 1.0f - ((Mathf.Max(0.66f, p_coef)-0.66f)*8))));
+    p_material.SetColor("_Color", new Color(1, 1, 1, Math.Max(0, 1.0f - ((Mathf.Max(0.66f, p_coef)-0.66f)*8))));
   }
   /* -------------------------------------------------------------------------- */
   private static void delegateAssociatedOffUpdate(float p_coef, 
@@ -895,9 +895,9 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
   	{
   	  if(l_tileIndex < l_countOfTiles && !p_mahjongGrid.isTileAssociated(l_tileIndex))
   	  {
-  	    float l_tile1X = k_xStart + (float)k_xInc * p_mahjongGrid.getXOfTileAt(l_tileIndex);
-  	    float l_tile1Y = k_yStart + (float)k_yInc * p_mahjongGrid.getYOfTileAt(l_tileIndex);
-  	    float l_tile1Z = k_zStart + (float)k_zInc * p_mahjongGrid.getZOfTileAt(l_tileIndex);
+  	    float l_tile1X = k_xStart + k_xInc * p_mahjongGrid.getXOfTileAt(l_tileIndex);
+  	    float l_tile1Y = k_yStart + k_yInc * p_mahjongGrid.getYOfTileAt(l_tileIndex);
+  	    float l_tile1Z = k_zStart + k_zInc * p_mahjongGrid.getZOfTileAt(l_tileIndex);
   	    staticBoard.addInstanceWithoutUpdatingMesh(p_mahjongGrid, 
   	                                       l_tileIndex, 
   	                                       l_tileIndex, 
