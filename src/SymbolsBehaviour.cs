@@ -219,7 +219,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
       staticBoard.createGameObject("static symbols that don't fade",
                                    l_mat,
                                    gameObject,
-                                   144,
+                                   MahjongGrid.MAX_TILES,
                                    2,
                                    4,
                                    true,
@@ -891,7 +891,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
     
     // All 144 slots are always visited. Slots past the tile count, or for tiles already
     // associated, are degenerated so they draw nothing.
-    for(int l_tileIndex=0; l_tileIndex<144; ++l_tileIndex)
+    for(int l_tileIndex=0; l_tileIndex<MahjongGrid.MAX_TILES; ++l_tileIndex)
   	{
   	  if(l_tileIndex < l_countOfTiles && !p_mahjongGrid.isTileAssociated(l_tileIndex))
   	  {
