@@ -203,16 +203,16 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 			{
 				// manage shadows
 				// Left
-				int l_shadowBits = (l_a & ((int)0xF000)) >> 12;
+				int l_shadowBits = (l_a & 0xF000) >> 12;
 				
 				// Right
-				int l_shadowBits2 = (l_a & ((int)0xF00)) >> 8;
+				int l_shadowBits2 = (l_a & 0xF00) >> 8;
 				
 				// Down
-				int l_shadowBits3 = (l_a & ((int)0xF0)) >> 4;
+				int l_shadowBits3 = (l_a & 0xF0) >> 4;
 				
 				// Up
-				int l_shadowBits4 = (l_a & ((int)0xF)) >> 0;
+				int l_shadowBits4 = (l_a & 0xF) >> 0;
 				
 				// tile position
 				float l_x = l_xStart + l_xInc * l_mahjongGrid.getXOfTileAt(l_i) - 1.0f;
