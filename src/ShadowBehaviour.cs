@@ -197,22 +197,22 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		// Stops adding tiles once the vertex budget has no room for a tile's four quads (16 vertices).
 		for(int l_i = 0,l_num = l_mahjongGrid.getCountOfTiles(),l_end = MAX_SHADOW_QUADS * 4; l_i < l_num && l_numInstanceIndex + 16 <= l_end; ++l_i) 
 		{
-			int l_a = l_mahjongGrid.getShadowMasks(l_i);
+			int l_shadowMasks = l_mahjongGrid.getShadowMasks(l_i);
 			// has shadows
-			if( l_a != 0 ) 
+			if( l_shadowMasks != 0 ) 
 			{
 				// manage shadows
 				// Left
-				int l_shadowBits = (l_a & 0xF000) >> 12;
+				int l_leftShadowBits = (l_shadowMasks & 0xF000) >> 12;
 				
 				// Right
-				int l_shadowBits2 = (l_a & 0xF00) >> 8;
+				int l_rightShadowBits = (l_shadowMasks & 0xF00) >> 8;
 				
 				// Down
-				int l_shadowBits3 = (l_a & 0xF0) >> 4;
+				int l_downShadowBits = (l_shadowMasks & 0xF0) >> 4;
 				
 				// Up
-				int l_shadowBits4 = (l_a & 0xF) >> 0;
+				int l_upShadowBits = (l_shadowMasks & 0xF) >> 0;
 				
 				// tile position
 				float l_x = l_xStart + l_xInc * l_mahjongGrid.getXOfTileAt(l_i) - 1.0f;
@@ -226,10 +226,10 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				// The left quad covers one tile step to the left of the tile corner. The other
 				// three use the right, lower and same cells, and all keep the vertex order of the
 				// triangle loop.
-				if( l_shadowBits > 0 ) 
+				if( l_leftShadowBits > 0 ) 
 				{
-					float l_u = UV_SHADOWS_U[l_shadowBits];
-					float l_v = UV_SHADOWS_V[l_shadowBits]; 
+					float l_u = UV_SHADOWS_U[l_leftShadowBits];
+					float l_v = UV_SHADOWS_V[l_leftShadowBits]; 
 					
 					arrayUVDiffuseShadowsStatic[l_numInstanceIndex].Set(l_u,l_v + l_hu);
 					arrayVerticesShadowsStatic[l_numInstanceIndex++].Set(l_x - l_xInc,l_y,l_z);
@@ -244,10 +244,10 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 					arrayVerticesShadowsStatic[l_numInstanceIndex++].Set(l_x, l_y + l_yInc, l_z);
 				}
 				
-				if( l_shadowBits2 > 0 ) 
+				if( l_rightShadowBits > 0 ) 
 				{
-					float l_u = UV_SHADOWS_U[l_shadowBits2];
-					float l_v = UV_SHADOWS_V[l_shadowBits2]; 
+					float l_u = UV_SHADOWS_U[l_rightShadowBits];
+					float l_v = UV_SHADOWS_V[l_rightShadowBits]; 
 					
 					arrayUVDiffuseShadowsStatic[l_numInstanceIndex].Set(l_u,l_v + l_hu);
 					arrayVerticesShadowsStatic[l_numInstanceIndex++].Set(l_x,l_y,l_z);
@@ -262,10 +262,10 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 					arrayVerticesShadowsStatic[l_numInstanceIndex++].Set(l_x + l_xInc, l_y + l_yInc, l_z);
 				}
 
-				if( l_shadowBits3 > 0 ) 
+				if( l_downShadowBits > 0 ) 
 				{
-					float l_u = UV_SHADOWS_U[l_shadowBits3];
-					float l_v = UV_SHADOWS_V[l_shadowBits3]; 
+					float l_u = UV_SHADOWS_U[l_downShadowBits];
+					float l_v = UV_SHADOWS_V[l_downShadowBits]; 
 					
 					arrayUVDiffuseShadowsStatic[l_numInstanceIndex].Set(l_u,l_v + l_hu);
 					arrayVerticesShadowsStatic[l_numInstanceIndex++].Set(l_x - l_xInc,l_y - l_yInc,l_z);
@@ -280,10 +280,10 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 					arrayVerticesShadowsStatic[l_numInstanceIndex++].Set(l_x, l_y, l_z);
 				}
 				
-				if( l_shadowBits4 > 0 ) 
+				if( l_upShadowBits > 0 ) 
 				{
-					float l_u = UV_SHADOWS_U[l_shadowBits4];
-					float l_v = UV_SHADOWS_V[l_shadowBits4]; 
+					float l_u = UV_SHADOWS_U[l_upShadowBits];
+					float l_v = UV_SHADOWS_V[l_upShadowBits]; 
 					
 					arrayUVDiffuseShadowsStatic[l_numInstanceIndex].Set(l_u,l_v + l_hu);
 					arrayVerticesShadowsStatic[l_numInstanceIndex++].Set(l_x,l_y - l_yInc,l_z);
