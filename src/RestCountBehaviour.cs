@@ -294,7 +294,7 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
             arrayNormalsRestCountsStatic[l_i].Set(0, 0, -1);
         }
 
-        Color32 l_colorToBeUsed = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+        Color32 l_colorToBeUsed = new Color32(255, 255, 255, 255);
         for (int l_i = 0; l_i < 4; ++l_i)
         {
             arrayColorsRestCountsStatic[l_i] = l_colorToBeUsed;
