@@ -415,7 +415,7 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		
 		// A count of exactly 4 selects the U4 column; any other count, including 0, uses U2.
 		float l_u = (l_restCounts == 4) ? U4 : U2;
-		float l_v = (l_restCounts == 4) ? 0.12109375f : 0.12109375f;
+		float l_v = (l_restCounts == 4) ? V4 : V2;
 		
 		p_diffuse[p_instanceIndex].Set(l_u,l_v);
 		p_bump[p_instanceIndex].Set(l_u,l_v);
