@@ -112,7 +112,7 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				Material l_materialRestCounts = new Material(Shader.Find("Mahjong-SingleUV-Bumped"));
 				l_materialRestCounts.SetColor("_Color",Color.white);
 				// Queue 3028 draws these markers after the shadows, which use 3012.
-				l_materialRestCounts.renderQueue = 2004 + 1024;
+				l_materialRestCounts.renderQueue = 3028;
 				
 				// Each entry is a single quad: four vertices and six triangle indices taken from
 				// the shared static arrays.

@@ -146,7 +146,7 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 			materialShadowsStatic = new Material(shaderShadows);
 			materialShadowsStatic.SetColor("_Color",Color.white);
 			// Queue 3012 draws the shadows before the rest-count markers at 3028.
-			materialShadowsStatic.renderQueue = 2004 + 1008;
+			materialShadowsStatic.renderQueue = 3012;
 			
 			// GameObject
 			gameObjectShadowsStatic = new GameObject("Static shadows",
