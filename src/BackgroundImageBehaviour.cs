@@ -7,7 +7,7 @@ using System.Collections;
 [ExecuteInEditMode]
 public class BackgroundImageBehaviour : MonoBehaviour,IMessageObserver 
 {
-	Texture texture1 = null;
+	Texture backgroundTexture = null;
 	
 	public BackgroundImageBehaviour()
 	{
@@ -62,7 +62,7 @@ public class BackgroundImageBehaviour : MonoBehaviour,IMessageObserver
 			int l_imageIndex = GlobalUtils.GetRandom(0,l_backgroundImagesCount) + 1;
 			string l_strNumber = l_imageIndex.ToString();
 
-			texture1 = ThemeManager.Instance.GetThemeTexture(ThemeStructure.BACKGROUND_IMAGE_PREFIX + l_strNumber);
+			backgroundTexture = ThemeManager.Instance.GetThemeTexture(ThemeStructure.BACKGROUND_IMAGE_PREFIX + l_strNumber);
 		}
 	}
 
@@ -70,9 +70,9 @@ public class BackgroundImageBehaviour : MonoBehaviour,IMessageObserver
 	public void OnPreRender()
 	{
 		// If the background image is ready
-		if(texture1 != null) 
+		if(backgroundTexture != null) 
 		{		
-			Graphics.Blit(texture1, RenderTexture.active);
+			Graphics.Blit(backgroundTexture, RenderTexture.active);
 		}
 		else if(MahjongManager.Instance != null && MahjongManager.Instance.mahjongGrid != null) 
 		{
