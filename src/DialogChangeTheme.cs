@@ -224,10 +224,10 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 	{
 		// In TweenAlpha.Begin this value is the duration in seconds, not a target alpha. Themes
 		// that are not downloaded fade to alphaForNotDownloadedThemes.
-		float alphaToReach = 0.3f;
+		float l_fadeDuration = 0.3f;
 		for (int i = 0; i < GlobalUtils.THEME_COUNT; i++)
 		{
-			TweenAlpha.Begin(themesSprites[i],alphaToReach,
+			TweenAlpha.Begin(themesSprites[i],l_fadeDuration,
 				ThemeManager.Instance.IsThemeListedInListOfExisting(GlobalUtils.THEME_IDENTIFIERS[i])? 1f : this.alphaForNotDownloadedThemes,0);
 		}
 	}
@@ -788,7 +788,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 			l_res = true;
 		}
 		else {
-			System.Func<string,bool> f = (l_workingPlayerId) => {
+			System.Func<string,bool> l_isMatchingPlayer = (l_workingPlayerId) => {
 				PlayerDefinition l_pd = UserPreferences.GetPlayerDefinition(l_workingPlayerId);
 				if(l_pd != null) {
 					if(l_pd.GetName() == p_name || l_workingPlayerId == p_name) {
@@ -799,8 +799,8 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
 				return false;
 			};
 
-			if(f(UserPreferences.IDENTIFIER_PLAYER_0) || f(UserPreferences.IDENTIFIER_PLAYER_1) ||
-			   f(UserPreferences.IDENTIFIER_PLAYER_2) || f(UserPreferences.IDENTIFIER_PLAYER_3)
+			if(l_isMatchingPlayer(UserPreferences.IDENTIFIER_PLAYER_0) || l_isMatchingPlayer(UserPreferences.IDENTIFIER_PLAYER_1) ||
+			   l_isMatchingPlayer(UserPreferences.IDENTIFIER_PLAYER_2) || l_isMatchingPlayer(UserPreferences.IDENTIFIER_PLAYER_3)
 			   ) {
 				p_result = l_id; 
 				l_res = true;
