@@ -520,7 +520,7 @@ public class DialogChangeTheme : UnityEngine.MonoBehaviour, IMessageObserver {
         if (l_total > 0)
         {
             int h = 0, m = 0, s = 0;
-            GlobalUtils.ConvertToHoursMinutesSeconds((float)l_total, out h, out m, out s);
+            GlobalUtils.ConvertToHoursMinutesSeconds(l_total, out h, out m, out s);
             // Text is set when there are hours or more than 1 minute. For a total of 0, the label
             // is left untouched.
             if (h > 0 || m > 1)

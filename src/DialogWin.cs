@@ -98,7 +98,7 @@ public class DialogWin : MonoBehaviour {
         public void UpdatePlayerScoreAndTime(int p_score, int p_time)
         {
             playerScore.text     = p_score >= 0 ? GlobalUtils.ConvertScore(p_score)                  : GlobalUtils.STRING_NO_DATA_AVAILABLE;
-            playerTime.text      = p_time  >= 0 ? GlobalUtils.ConvertToMinutesSeconds((float)p_time) : GlobalUtils.STRING_NO_DATA_AVAILABLE;
+            playerTime.text      = p_time  >= 0 ? GlobalUtils.ConvertToMinutesSeconds(p_time)        : GlobalUtils.STRING_NO_DATA_AVAILABLE;
         }
 
         /// <summary>
@@ -113,14 +113,14 @@ public class DialogWin : MonoBehaviour {
             }
             if (p_playerTime >= 0)
             {
-                playerTime.text = GlobalUtils.ConvertToMinutesSeconds((float)p_playerTime);
+                playerTime.text = GlobalUtils.ConvertToMinutesSeconds(p_playerTime);
             }
             rankScore.text       = p_rankScore   >= 0 ? GlobalUtils.ConvertScore(p_rankScore)  : GlobalUtils.STRING_NO_DATA_AVAILABLE;
             // The time rank is a position, not a duration, so it is formatted with ConvertScore
             // rather than as minutes and seconds.
             rankTime.text        = p_rankTime    >= 0 ? GlobalUtils.ConvertScore(p_rankTime)   : GlobalUtils.STRING_NO_DATA_AVAILABLE;
             worldwideScore.text  = p_bestScore   >= 0 ? GlobalUtils.ConvertScore(p_bestScore)  : GlobalUtils.STRING_NO_DATA_AVAILABLE;
-            worldwideTime.text   = p_bestTime    >= 0 ? GlobalUtils.ConvertToMinutesSeconds((float)p_bestTime)  : GlobalUtils.STRING_NO_DATA_AVAILABLE;
+            worldwideTime.text   = p_bestTime    >= 0 ? GlobalUtils.ConvertToMinutesSeconds(p_bestTime)  : GlobalUtils.STRING_NO_DATA_AVAILABLE;
         }
     }
     public void Awake()
@@ -174,7 +174,7 @@ public class DialogWin : MonoBehaviour {
         // seconds, and is zero from 1000 on. Example: base 2000 and time 400 give 2000 * 1.8 =
         // 3600 bonus, so a final score of 5600. At time 0 the bonus peaks at three times the base
         // score.
-        int l_timeScore = (int)((float)l_baseScore * (l_time < 1000 ? 3f * (1000f - l_time) / 1000f : 0f));
+        int l_timeScore = (int)(l_baseScore * (l_time < 1000 ? 3f * (1000f - l_time) / 1000f : 0f));
         int l_finalScore = l_baseScore + l_timeScore;
 
         // These start from the local result with rank 9999, and are replaced by the server values

@@ -78,7 +78,7 @@ public class ScoreAndTime : MonoBehaviour, IMessageObserver
                 }
                 if (time > 0)
                 {
-                    bestTimeString = "/(" + GlobalUtils.ConvertToMinutesSeconds((float)time) + ")";
+                    bestTimeString = "/(" + GlobalUtils.ConvertToMinutesSeconds(time) + ")";
                 }
             }
             //########################
