@@ -275,7 +275,7 @@ public class DialogChangeLayout2 : MonoBehaviour, IMessageObserver
 
 				if(index >= 0)
 				{
-					LayoutData data = layoutData[(index % 10)];
+					LayoutData data = layoutData[index % GlobalUtils.LAYOUTS_PER_PAGE];
 
 					data.lastPlayerScore = res.playerScore;
 					data.lastPlayerTime = res.playerTime;
@@ -514,9 +514,9 @@ public class DialogChangeLayout2 : MonoBehaviour, IMessageObserver
 	private IEnumerator UpdateLayoutsAndMedals()
 	{
 		//update layouts
-		int startlayoutIndex = (this.workingMedal) * 10;
+		int startlayoutIndex = this.workingMedal * GlobalUtils.LAYOUTS_PER_PAGE;
 
-		for(int i = 0; i < 10; i++)
+		for(int i = 0; i < GlobalUtils.LAYOUTS_PER_PAGE; i++)
 		{
 			string atlasName = GlobalUtils.GetLayoutAtlasIdentifier(startlayoutIndex + i);
 			layouts[i].spriteName = atlasName;
@@ -746,7 +746,7 @@ public class DialogChangeLayout2 : MonoBehaviour, IMessageObserver
 
 			// Converts the page slot into a theme-wide layout index. For example, medal 3, slot 4
 			// gives 34.
-			int index = this.workingMedal * 10 + p_layoutIndex;
+			int index = this.workingMedal * GlobalUtils.LAYOUTS_PER_PAGE + p_layoutIndex;
 			
 			string layoutName = ThemeManager.Instance.GetThemeLayoutName(index);
 			
