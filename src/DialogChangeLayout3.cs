@@ -260,9 +260,7 @@ public class DialogChangeLayout3 : MonoBehaviour, IMessageObserver
 
 	private void SelectNextLayoutToPlay()
 	{
-		GameObject go = null;
-
-		OnNewLayoutSelected (go);
+		OnNewLayoutSelected (null);
 	}
 
 	/// <summary>
@@ -296,8 +294,7 @@ public class DialogChangeLayout3 : MonoBehaviour, IMessageObserver
 
 	private int GetMedalForLastLayoutPlayed()
 	{
-		int medal = 0;
-		return medal;
+		return 0;
 	}
 
 	internal static void OnNewLayoutSelected(GameObject p_o)
