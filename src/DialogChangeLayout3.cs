@@ -297,9 +297,9 @@ public class DialogChangeLayout3 : MonoBehaviour, IMessageObserver
 		return 0;
 	}
 
-	internal static void OnNewLayoutSelected(GameObject p_o)
+	internal static void OnNewLayoutSelected(GameObject p_layout)
 	{
-		_selectedLayout = p_o;
+		_selectedLayout = p_layout;
 	}
 
 	private bool _isAllowLoadingANewLayout = true;
@@ -313,11 +313,11 @@ public class DialogChangeLayout3 : MonoBehaviour, IMessageObserver
 	/// leading zero if present, so "x07" becomes 7. If parsing fails the result is 0. Throws if the
 	/// parent name is empty.
 	/// </summary>
-	private int GetLayoutIndex(GameObject p_o)
+	private int GetLayoutIndex(GameObject p_layout)
 	{
 		int returnIndex = 0;
 
-		string stringWithIndex = p_o.transform.parent.gameObject.name.Substring(1);
+		string stringWithIndex = p_layout.transform.parent.gameObject.name.Substring(1);
 		if(stringWithIndex.StartsWith("0"))
 		{
 			stringWithIndex = stringWithIndex.Substring(1);
