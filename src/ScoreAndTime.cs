@@ -171,7 +171,7 @@ public class ScoreAndTime : MonoBehaviour, IMessageObserver
 
     private void OnScoreUpdated(int p_score)
     {
-        if (p_score != (this._lastScore))
+        if (p_score != this._lastScore)
         {
             this._lastScore = p_score;
 
