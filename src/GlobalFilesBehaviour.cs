@@ -200,7 +200,7 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
 	{
 		if (elementCurrentlyDownloaded == null)
 		{
-			bool l_haveI3GsAndAreNotLocallyUsingAudio = false;
+			bool l_isUnusableAudioFile = false;
 			bool l_isAnElementFound = false;
 			// Audio files the platform cannot use are removed one after another until a usable
 			// element is found or the queue is empty.
@@ -214,14 +214,14 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
 				if (l_isAnElementFound)
 				{
 					string l_path = elementCurrentlyDownloaded.wwwip.AjustedResourcePath;
-					l_haveI3GsAndAreNotLocallyUsingAudio = (GlobalUtils.isAudioFile (l_path) && (!GlobalUtils.isAudioFileCompatibleWithPlateform (l_path))); // in this case we dont want to use it
-					if (l_haveI3GsAndAreNotLocallyUsingAudio)
+					l_isUnusableAudioFile = (GlobalUtils.isAudioFile (l_path) && (!GlobalUtils.isAudioFileCompatibleWithPlateform (l_path))); // in this case we dont want to use it
+					if (l_isUnusableAudioFile)
 					{
 						// cancel th use of this item, so the search continues
 						list.removeElementToDownload(elementCurrentlyDownloaded.wwwip);
 					}
 				}
-			} while (l_isAnElementFound && l_haveI3GsAndAreNotLocallyUsingAudio); // continue if the element is not null but it is 'useless' because it concerns an audio file we do not want to use currently
+			} while (l_isAnElementFound && l_isUnusableAudioFile); // continue if the element is not null but it is 'useless' because it concerns an audio file we do not want to use currently
 
 
 			if (elementCurrentlyDownloaded != null)
