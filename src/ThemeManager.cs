@@ -62,7 +62,7 @@ public sealed class ThemeManager : MonoBehaviour
     {
         // Value 1 sits at the row's base u; each further value moves one cell width to the right.
         // A value of 0 or less gives a u left of the row start.
-        float x = ThemeManager.UV_SYMBOLS_U[p_type] + ThemeManager.UV_SYMBOLS_U_INC * (float)(p_value - 1);
+        float x = ThemeManager.UV_SYMBOLS_U[p_type] + ThemeManager.UV_SYMBOLS_U_INC * (p_value - 1);
         float y = ThemeManager.UV_SYMBOLS_V[p_type];
         return new Vector4(x, y, ThemeManager.UV_SYMBOLS_U_INC, ThemeManager.UV_SYMBOLS_V_INC);
     }
@@ -79,8 +79,7 @@ public sealed class ThemeManager : MonoBehaviour
 
 	public string GetThemeName()
 	{
-		var result = themeCache.themeIdentifier;
-		return result;
+		return themeCache.themeIdentifier;
 	}
 
 	public void loadDefaultTextures()
