@@ -9,8 +9,8 @@ public class GlobalFirstScript : MonoBehaviour
 	/// </summary>
 	private void MakeStatsCopyIntoRegistry(string p_persistentDataPath, string p_playerID)
 	{
-		string statsFolder = p_persistentDataPath + "/" + p_playerID + ".statistics";
-		string[] content = FilesUtils.ReadFileAsStringArray (statsFolder);
+		string statsFile = p_persistentDataPath + "/" + p_playerID + ".statistics";
+		string[] content = FilesUtils.ReadFileAsStringArray (statsFile);
 
 		if ((content != null) && (content.Length > 0)) {
 			string registryKey = GlobalUtils.GetPlayerStatisticsRegistryEntry (p_playerID);
