@@ -80,7 +80,7 @@ public static class GlobalUtils
 	public static string ConvertToMinutesSeconds(int p_time, StringBuilder p_builder)
 	{
 		int l_minutes, l_seconds;
-		ConvertToMinutesSeconds((float)p_time, out l_minutes, out l_seconds);
+		ConvertToMinutesSeconds(p_time, out l_minutes, out l_seconds);
 		p_builder.Append(l_minutes).Append(':');
 		if (l_seconds < 10)
 		{
