@@ -159,9 +159,9 @@ public class MainToolbarController : MonoBehaviour, IMessageObserver {
             int gameCurrent = message.current;
             // The localized text holds {0} for the current count and {1} for the total, e.g. "3"
             // and "10". It is already localized, so the notice is flagged that way.
-            string allocStr = Localization.Get("bottomLine.sendingOffLineStatistics", true).Replace("{0}", gameCurrent.ToString()).Replace("{1}", gameTotal.ToString());
+            string noticeText = Localization.Get("bottomLine.sendingOffLineStatistics", true).Replace("{0}", gameCurrent.ToString()).Replace("{1}", gameTotal.ToString());
 
-            ShowBottomInformation(this.gameObject, allocStr, 3f, true);
+            ShowBottomInformation(this.gameObject, noticeText, 3f, true);
         }
     }
 
