@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the rules of a dealt grid, and the game played through the example's scene (clicks,
-/// associations, undo, advice, combos, pause, shuffle, lost, won) as the manager and the four board
-/// renderers show it.
+/// The rules of a dealt grid, and the game played through the example's scene (clicks, associations,
+/// undo, advice, combos, pause, shuffle, lost, won) as the manager and the four board renderers show
+/// it.
 /// </summary>
 public class GameTests : IMessageObserver
 {

@@ -7,8 +7,8 @@ using Xunit;
 using S = WebServerStatsUsingPlayer.State;
 
 /// <summary>
-/// Issue 5: the score client (WebServerStats… requests sent by GlobalWebServerBehaviour on the frame
-/// loop) against the stand-in score server, as the dialogs use it.
+/// The score client (WebServerStats… requests sent by GlobalWebServerBehaviour on the frame loop)
+/// against the stand-in score server, as the dialogs use it.
 /// </summary>
 public class ScoreTests : IMessageObserver
 {

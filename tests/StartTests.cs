@@ -8,8 +8,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the game as a player drives it through the example's scene: the start, the toolbar,
-/// the win dialog and its buttons, the layout and theme dialogs, message boxes and notices.
+/// The game as a player drives it through the example's scene: the start, the toolbar, the win
+/// dialog and its buttons, the layout and theme dialogs, message boxes and notices.
 /// </summary>
 public class StartTests
 {

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 4: themes loaded from the stand-in server or the theme folder, the download queue with
-/// its loading panel, aborts, and the removal of a corrupt theme.
+/// Themes loaded from the stand-in server or the theme folder, the download queue with its loading
+/// panel, aborts, and the removal of a corrupt theme.
 /// </summary>
 public class ThemeTests : IMessageObserver
 {
