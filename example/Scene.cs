@@ -63,15 +63,15 @@ public class Scene
 		// a new scene starts with no observer left from an earlier one
 		MessageDispatcher.Instance.Destroy();
 
-		Scene l_s = new Scene();
-		l_s.root = new GameObject("Scene");
-		l_s.root.SetActive(false);
-		l_s.BuildGlobals();
-		l_s.BuildBoard();
-		l_s.BuildUI();
-		l_s.Wire();
-		l_s.root.SetActive(true);
-		return l_s;
+		Scene l_scene = new Scene();
+		l_scene.root = new GameObject("Scene");
+		l_scene.root.SetActive(false);
+		l_scene.BuildGlobals();
+		l_scene.BuildBoard();
+		l_scene.BuildUI();
+		l_scene.Wire();
+		l_scene.root.SetActive(true);
+		return l_scene;
 	}
 
 	private void BuildGlobals()
@@ -186,9 +186,9 @@ public class Scene
 		BuildScoreAndTime(l_panels);
 	}
 
-	private void BuildWin(GameObject p_ui, GameObject p_bar)
+	private void BuildWin(GameObject p_panels, GameObject p_bar)
 	{
-		winPanel = Panel(p_ui, "WinPanel");
+		winPanel = Panel(p_panels, "WinPanel");
 		dialogWin = winPanel.AddComponent<DialogWin>();
 		dialogWin.recapText = Label(winPanel, "WinRecap");
 		dialogWin.layout = Sprite(winPanel, "WinLayout");
@@ -217,9 +217,9 @@ public class Scene
 		dialogWin.mainToolBar = p_bar;
 	}
 
-	private void BuildMessageBox(GameObject p_ui, GameObject p_bar)
+	private void BuildMessageBox(GameObject p_panels, GameObject p_bar)
 	{
-		messageBoxPanel = Panel(p_ui, "MessageBoxPanel");
+		messageBoxPanel = Panel(p_panels, "MessageBoxPanel");
 		messageBox = messageBoxPanel.AddComponent<MessageBoxController>();
 		messageBox.mainToolBar = p_bar;
 		messageBox.title = Label(messageBoxPanel, "MessageBoxTitle");
@@ -231,9 +231,9 @@ public class Scene
 		messageBox.cancelButtonMiddle = Button(messageBoxPanel, "MessageBoxCancel", null, null);
 	}
 
-	private void BuildLayout2(GameObject p_ui, GameObject p_bar)
+	private void BuildLayout2(GameObject p_panels, GameObject p_bar)
 	{
-		changeLayoutPanel = Panel(p_ui, "ChangeLayoutPanel");
+		changeLayoutPanel = Panel(p_panels, "ChangeLayoutPanel");
 		dialogLayout2 = changeLayoutPanel.AddComponent<DialogChangeLayout2>();
 		dialogLayout2.mainToolBar = p_bar;
 		dialogLayout2.closeButton = Button(changeLayoutPanel, "LayoutClose", changeLayoutPanel, "CloseDialog");
@@ -264,9 +264,9 @@ public class Scene
 		}
 	}
 
-	private void BuildTheme(GameObject p_ui, GameObject p_bar)
+	private void BuildTheme(GameObject p_panels, GameObject p_bar)
 	{
-		changeThemePanel = Panel(p_ui, "ChangeThemePanel");
+		changeThemePanel = Panel(p_panels, "ChangeThemePanel");
 		dialogTheme = changeThemePanel.AddComponent<DialogChangeTheme>();
 		dialogTheme.mainToolBar = p_bar;
 		dialogTheme.closeButton = Button(changeThemePanel, "ThemeClose", changeThemePanel, "CloseDialog");
@@ -297,7 +297,7 @@ public class Scene
 		}
 
 		// the combos panel holds the three lists; each sends its change method to the dialog
-		changeThemePanelCombos = Panel(p_ui, "ChangeThemeCombosPanel");
+		changeThemePanelCombos = Panel(p_panels, "ChangeThemeCombosPanel");
 		popupLanguage = Popup(changeThemePanelCombos, "PopupLanguage", changeThemePanel, "UpdateDifficultyList");
 		popupPlayer = Popup(changeThemePanelCombos, "PopupPlayer", changeThemePanel, "OnPlayerChange");
 		popupDifficulty = Popup(changeThemePanelCombos, "PopupDifficulty", changeThemePanel, "OnDifficultyChange");
@@ -306,10 +306,10 @@ public class Scene
 		dialogTheme.popupListDifficulty = popupDifficulty.gameObject;
 	}
 
-	private void BuildLayout3(GameObject p_ui, GameObject p_bar)
+	private void BuildLayout3(GameObject p_panels, GameObject p_bar)
 	{
 		// the alternate layout dialog: not on the toolbar, so it starts hidden
-		layout3Panel = Panel(p_ui, "ChangeLayout3Panel");
+		layout3Panel = Panel(p_panels, "ChangeLayout3Panel");
 		layout3Panel.SetActive(false);
 		dialogLayout3 = layout3Panel.AddComponent<DialogChangeLayout3>();
 		dialogLayout3.mainToolBar = p_bar;
@@ -333,9 +333,9 @@ public class Scene
 		}
 	}
 
-	private void BuildScoreAndTime(GameObject p_ui)
+	private void BuildScoreAndTime(GameObject p_panels)
 	{
-		scoreAndTimePanel = Panel(p_ui, "ScoreAndTimePanel");
+		scoreAndTimePanel = Panel(p_panels, "ScoreAndTimePanel");
 		scoreAndTime = scoreAndTimePanel.AddComponent<ScoreAndTime>();
 		scoreAndTime.scoreLabel = Label(scoreAndTimePanel, "ScoreLabel");
 		scoreAndTime.timeLabel = Label(scoreAndTimePanel, "TimeLabel");
