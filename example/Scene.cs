@@ -179,8 +179,7 @@ public class Scene
 		Label(themeLoadingPanel, "LoadingLabel");
 
 		bottomInformationLine = Panel(l_panels, "BottomLine");
-		UILabel l_bottomLabel = Label(bottomInformationLine, "BottomLabel");
-		l_bottomLabel.gameObject.AddComponent<UILocalize>();
+		Label(bottomInformationLine, "BottomLabel").gameObject.AddComponent<UILocalize>();
 
 		BuildLayout3(l_panels, l_bar);
 		BuildScoreAndTime(l_panels);
