@@ -17,7 +17,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			if (p_data.Length >= 24 && p_data[0] == 0x89 && p_data[1] == (byte)'P' && p_data[2] == (byte)'N' && p_data[3] == (byte)'G')
+			if (p_data.Length >= 24 && p_data[0] == 0x89 && p_data[1] == 'P' && p_data[2] == 'N' && p_data[3] == 'G')
 			{
 				width = BigEndian(p_data, 16, 4);
 				height = BigEndian(p_data, 20, 4);

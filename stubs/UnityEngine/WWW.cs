@@ -25,7 +25,7 @@ namespace UnityEngine
 		private AssetBundle _assetBundle;
 		private bool _assetBundleRead;
 
-		public WWW(string p_url) : this(p_url, (WWWForm)null)
+		public WWW(string p_url) : this(p_url, null)
 		{
 		}
 
