@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using S = WebServerStatsUsingPlayer.State;
+using State = WebServerStatsUsingPlayer.State;
 
 /// <summary>
 /// The score client (WebServerStats… requests sent by GlobalWebServerBehaviour on the frame loop)
@@ -14,7 +14,7 @@ public class ScoreTests : IMessageObserver
 {
 	private const StatisticEntry.Difficulty NORMAL = StatisticEntry.Difficulty.DIFFICULTY_NORMAL;
 
-	private S lastState = S.CONSTRUCTED;
+	private State lastState = State.CONSTRUCTED;
 	private int calls;
 	private List<string> progress = new List<string>();
 
@@ -24,14 +24,14 @@ public class ScoreTests : IMessageObserver
 		progress.Add(l_msg.current + "/" + l_msg.total);
 	}
 
-	private void Done(S p_state)
+	private void Done(State p_state)
 	{
 		lastState = p_state;
 		calls++;
 	}
 
 	// starts the request as the dialogs do and runs frames until it calls back
-	private S Await(WebServerStatsUsingPlayer p_request)
+	private State Await(WebServerStatsUsingPlayer p_request)
 	{
 		calls = 0;
 		p_request.DoUpdate();
@@ -67,14 +67,14 @@ public class ScoreTests : IMessageObserver
 		{
 			l_world.Start();
 			string l_layout = ThemeManager.Instance.GetThemeLayoutName(0);
-			Assert.Equal(S.NOK_PLAYER_NOT_CREATED, Await(Read("A", l_layout)));
-			Assert.Equal(S.OK_FROM_SERVER, Await(Post("A", l_layout, 500, 100)));
-			Assert.Equal(S.OK_FROM_SERVER, Await(Post("B", l_layout, 800, 200)));
-			Assert.Equal(S.OK_FROM_SERVER, Await(Post("B", l_layout, 300, 150)));
+			Assert.Equal(State.NOK_PLAYER_NOT_CREATED, Await(Read("A", l_layout)));
+			Assert.Equal(State.OK_FROM_SERVER, Await(Post("A", l_layout, 500, 100)));
+			Assert.Equal(State.OK_FROM_SERVER, Await(Post("B", l_layout, 800, 200)));
+			Assert.Equal(State.OK_FROM_SERVER, Await(Post("B", l_layout, 300, 150)));
 			WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT l_readA = Read("A", l_layout);
 			WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT l_readB = Read("B", l_layout);
-			Assert.Equal(S.OK_FROM_SERVER, Await(l_readA));
-			Assert.Equal(S.OK_FROM_SERVER, Await(l_readB));
+			Assert.Equal(State.OK_FROM_SERVER, Await(l_readA));
+			Assert.Equal(State.OK_FROM_SERVER, Await(l_readB));
 			Assert.Equal(new int[] { 500, 800, 2, 100, 100, 1 }, Values(l_readA.readTask));
 			Assert.Equal(new int[] { 800, 800, 1, 150, 100, 2 }, Values(l_readB.readTask));
 			Assert.Equal(2, l_world.server.Scores.Players.Count);
@@ -88,10 +88,10 @@ public class ScoreTests : IMessageObserver
 		{
 			l_world.Start();
 			string l_theme = UserPreferences.GetCurrentTheme();
-			Assert.Equal(S.OK_FROM_SERVER, Await(Post("A", ThemeManager.Instance.GetThemeLayoutName(13), 700, 90)));
+			Assert.Equal(State.OK_FROM_SERVER, Await(Post("A", ThemeManager.Instance.GetThemeLayoutName(13), 700, 90)));
 			WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_OF_GIVEN_MEDAL l_medal =
 				new WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_OF_GIVEN_MEDAL(NORMAL, l_theme, 1, "A", Done);
-			Assert.Equal(S.OK_FROM_SERVER, Await(l_medal));
+			Assert.Equal(State.OK_FROM_SERVER, Await(l_medal));
 			List<ServerResultBestAndRankForScoreAndTimeForLayout> l_rows = l_medal.readTask.dataRead;
 			Assert.Equal(Enumerable.Range(10, 10).Select(l_i => ThemeManager.Instance.GetThemeLayoutName(l_i)), l_rows.Select(l_r => l_r.answerLayout));
 			Assert.Equal(new int[] { 700, 700, 1, 90, 90, 1 }, Values(l_rows[3]));
@@ -99,7 +99,7 @@ public class ScoreTests : IMessageObserver
 
 			WebServerStats_TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE_FOR_THEME l_themes =
 				new WebServerStats_TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE_FOR_THEME(NORMAL, "A", Done);
-			Assert.Equal(S.OK_FROM_SERVER, Await(l_themes));
+			Assert.Equal(State.OK_FROM_SERVER, Await(l_themes));
 			Assert.Equal(GlobalUtils.THEME_IDENTIFIERS, l_themes.readTask.dataRead.Select(l_r => l_r.answerTheme));
 			foreach (ServerResultBestAndScoreAndRankForTheme l_row in l_themes.readTask.dataRead)
 			{
@@ -116,15 +116,15 @@ public class ScoreTests : IMessageObserver
 		{
 			l_world.Start();
 			string l_layout = ThemeManager.Instance.GetThemeLayoutName(0);
-			Assert.Equal(S.OK_FROM_SERVER, Await(Post("A", l_layout, 500, 100)));
-			Assert.Equal(S.OK_FROM_SERVER, Await(Read("A", l_layout)));
+			Assert.Equal(State.OK_FROM_SERVER, Await(Post("A", l_layout, 500, 100)));
+			Assert.Equal(State.OK_FROM_SERVER, Await(Read("A", l_layout)));
 			l_world.server.Stop();
 			WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT l_cached = Read("A", l_layout);
-			Assert.Equal(S.OK_FROM_CACHE, Await(l_cached));
+			Assert.Equal(State.OK_FROM_CACHE, Await(l_cached));
 			Assert.Equal(new int[] { 500, 500, 1, 100, 100, 1 }, Values(l_cached.readTask));
-			Assert.Equal(S.NOK_APPLICATION_NOT_CONNECTED, Await(Read("A", ThemeManager.Instance.GetThemeLayoutName(1))));
-			Assert.Equal(S.NOK_APPLICATION_NOT_CONNECTED, Await(Post("A", l_layout, 600, 90)));
-			Assert.Equal(S.NOK_APPLICATION_NOT_CONNECTED, Await(Post("B", l_layout, 600, 90)));
+			Assert.Equal(State.NOK_APPLICATION_NOT_CONNECTED, Await(Read("A", ThemeManager.Instance.GetThemeLayoutName(1))));
+			Assert.Equal(State.NOK_APPLICATION_NOT_CONNECTED, Await(Post("A", l_layout, 600, 90)));
+			Assert.Equal(State.NOK_APPLICATION_NOT_CONNECTED, Await(Post("B", l_layout, 600, 90)));
 		}
 	}
 
@@ -147,7 +147,7 @@ public class ScoreTests : IMessageObserver
 			Post("A", "layout", 500, 100).DoUpdate();
 			MessageDispatcher.Instance.postMessage(new MessageWebServerAbort(MessageWebServer.Type.TYPE_CREATE_PLAYER));
 			Assert.False(TestWorld.RunUntil(() => calls > 0, 2f), "an aborted request called back");
-			Assert.Equal(S.OK_FROM_SERVER, Await(Post("A", "layout", 500, 100)));
+			Assert.Equal(State.OK_FROM_SERVER, Await(Post("A", "layout", 500, 100)));
 		}
 	}
 
@@ -175,7 +175,7 @@ public class ScoreTests : IMessageObserver
 			calls = 0;
 			new WebServerStatsUPLOAD_UNPOSTED_STATISTICS(Done);
 			Assert.True(TestWorld.RunUntil(() => calls > 0));
-			Assert.Equal(S.OK_FROM_SERVER, lastState);
+			Assert.Equal(State.OK_FROM_SERVER, lastState);
 			Assert.Equal(new string[] { "1/2", "2/2" }, progress);
 			Assert.Equal(2, l_world.server.Scores.GamesCount);
 			Assert.Single(l_world.server.Scores.Players);
