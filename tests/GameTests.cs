@@ -111,7 +111,7 @@ public class GameTests : IMessageObserver
 	private static bool Drawn(object p_renderer, int p_tile)
 	{
 		int[] l_t = StaticMesh(p_renderer).triangles;
-		int l_n = l_t.Length / 144;
+		int l_n = l_t.Length / MahjongGrid.MAX_TILES;
 		return Enumerable.Range(p_tile * l_n, l_n).Any(l_k => l_t[l_k] != l_t[p_tile * l_n]);
 	}
 
