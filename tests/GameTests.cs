@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the rules of a dealt grid, and the game played through the example's scene (clicks,
-/// associations, undo, advice, combos, pause, shuffle, lost, won) as the manager and the four board
-/// renderers show it.
+/// The rules of a dealt grid, and the game played through the example's scene (clicks, associations,
+/// undo, advice, combos, pause, shuffle, lost, won) as the manager and the four board renderers show
+/// it.
 /// </summary>
 public class GameTests : IMessageObserver
 {
@@ -111,7 +111,7 @@ public class GameTests : IMessageObserver
 	private static bool Drawn(object p_renderer, int p_tile)
 	{
 		int[] l_t = StaticMesh(p_renderer).triangles;
-		int l_n = l_t.Length / 144;
+		int l_n = l_t.Length / MahjongGrid.MAX_TILES;
 		return Enumerable.Range(p_tile * l_n, l_n).Any(l_k => l_t[l_k] != l_t[p_tile * l_n]);
 	}
 
