@@ -14,7 +14,6 @@ using System.Threading.Tasks;
 /// </summary>
 public class StandInWebServer
 {
-	public const string THEME_HOST = "www.theme-files.example";
 	public const string SCORE_HOST = "www.scores.example";
 
 	private readonly int requestedPort;
