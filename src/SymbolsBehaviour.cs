@@ -443,7 +443,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
   /* -------------------------------------------------------------------------- */
   private void OnMahjongEvent(bool p_isAssociation, bool p_isAdvice, bool p_isUndo, int p_tile1, int p_tile2)
   {
-    bool l_didDynamicTilesderMatch = false;
+    bool l_didDynamicTilesMatch = false;
     
   	// For any event, check if you want to match with tiles already instantiated, for mirror purposes.
     if(p_isUndo)
@@ -466,7 +466,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
     	        
     	        l_testedDynamicBoard.resetState();
               l_testedDynamicBoard.gameObject.SetActive(false);
-              l_didDynamicTilesderMatch = true;
+              l_didDynamicTilesMatch = true;
               
               break;
             }
@@ -476,7 +476,7 @@ public class SymbolsBehaviour : MonoBehaviour, IRendering, IMessageObserver
     }
     
     // A fresh dynamic board is used only when no fading association was cancelled.
-    if(!l_didDynamicTilesderMatch)
+    if(!l_didDynamicTilesMatch)
     {
       MahjongManager mahjongManager = MahjongManager.Instance;
       MahjongGrid    mahjongGrid    = mahjongManager.mahjongGrid;
